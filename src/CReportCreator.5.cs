@@ -1,0 +1,13 @@
+using System.Windows.Forms;
+using System.Xml.XPath;
+
+namespace SmartPublisher
+{
+    /// <summary>
+    /// Declares no members, so an instance carries no state or behavior.
+    /// </summary>
+    class CReportCreator
+    {
+
+    }
+}
