@@ -6,7 +6,7 @@ namespace SmartPublisher
     /// <summary>
     /// Declares no members, so an instance carries no state or behavior.
     /// </summary>
-    class CReportCreator
+    partial class CReportCreator
     {
 
     }

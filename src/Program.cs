@@ -4,7 +4,6 @@ using Microsoft.Win32;
 using System.Diagnostics;
 using SmartPublisher;
 using SmartPublisher.Properties;
-using WordApi;
 using System.Data;
 using System.IO;
 using Microsoft.VisualBasic;
