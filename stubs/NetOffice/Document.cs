@@ -155,7 +155,8 @@ namespace NetOffice.WordApi
                         break;
                     case "ROW": table.RowList.Add(new Row(table, 0) { Bold = int.Parse(part[1]) }); break;
                     case "CELL":
-                        text = line.Split(new[] { ' ' }, 3).Length > 2 ? Unescape(line.Split(new[] { ' ' }, 3)[2]) : "";
+                        string[] cell = line.Split(new[] { ' ' }, 3);
+                        text = cell.Length > 2 ? Unescape(cell[2]) : "";
                         table.RowList.Last().Cells.Add(new Cell(table, new Paragraph(null, table.Style, Alignment(part[1]), text)));
                         break;
                     case "TOC": story.Add(contents = new TableOfContents(document)); break;

@@ -42,26 +42,16 @@ namespace SmartPublisher.Tests
                 Code(2, "B", Codings(Coding("1", 20, "b20"), Coding("1", 40, "b40"))))));
         }
 
-        [Fact]
-        public void WeightAscendingOrdersEachCodingsBlockLowestFirst()
+        [Theory]
+        [InlineData("Rep_weight_inc", "w10|w30 first|w30 second|w50|b20|b40")]
+        [InlineData("Rep_weight_dec", "w50|w30 first|w30 second|w10|b40|b20")]
+        public void WeightOrderSortsEachCodingsBlockAndKeepsEqualWeightsInOrder(string method, string texts)
         {
             Export export = Weighted();
 
-            Assert.Equal(2, export.Pages("Rep_weight_inc"));
+            Assert.Equal(2, export.Pages(method));
 
-            Assert.Equal(new[] { "\"w10\"", "\"w30 first\"", "\"w30 second\"", "\"w50\"", "\"b20\"", "\"b40\"" }, Texts(export.Page(1)));
-            Assert.Equal(new[] { "MQ_Header1 A", "MQ_Header2 B" }, Paragraphs(export.Page(1)).Where(p => p.StartsWith("MQ_Header")));
-            Assert.Equal(new[] { "1.", "2.", "3.", "4.", "1.", "2." }, Numbers(export));
-        }
-
-        [Fact]
-        public void WeightDescendingOrdersEachCodingsBlockHighestFirst()
-        {
-            Export export = Weighted();
-
-            Assert.Equal(2, export.Pages("Rep_weight_dec"));
-
-            Assert.Equal(new[] { "\"w50\"", "\"w30 first\"", "\"w30 second\"", "\"w10\"", "\"b40\"", "\"b20\"" }, Texts(export.Page(1)));
+            Assert.Equal(texts.Split('|').Select(t => "\"" + t + "\""), Texts(export.Page(1)));
             Assert.Equal(new[] { "MQ_Header1 A", "MQ_Header2 B" }, Paragraphs(export.Page(1)).Where(p => p.StartsWith("MQ_Header")));
             Assert.Equal(new[] { "1.", "2.", "3.", "4.", "1.", "2." }, Numbers(export));
         }
