@@ -115,13 +115,15 @@ namespace NetOffice.WordApi
             Body.RemoveAll(blocks.Contains);
             if (Body.IndexOf(Selection.Paragraph) >= 0)
                 return;
-            Paragraph next = Body.Skip(index).OfType<Paragraph>().FirstOrDefault() ?? Body.OfType<Paragraph>().LastOrDefault();
-            if (next == null)
-            {
-                next = new Paragraph(Body, "Normal", WdParagraphAlignment.wdAlignParagraphLeft, "");
-                Body.Add(next);
-            }
-            Selection.Place(next, 0, 0);
+            Selection.Place(Body.Skip(index).OfType<Paragraph>().FirstOrDefault() ?? LastParagraph(Body), 0, 0);
+        }
+
+        // The last paragraph of a body, header or footer; an empty one is added when it has none.
+        internal static Paragraph LastParagraph(List<object> story)
+        {
+            if (!story.OfType<Paragraph>().Any())
+                story.Add(new Paragraph(story, "Normal", WdParagraphAlignment.wdAlignParagraphLeft, ""));
+            return story.OfType<Paragraph>().Last();
         }
 
         internal static Document Load(string path)
@@ -163,8 +165,7 @@ namespace NetOffice.WordApi
                     case "ENTRY": contents.Lines.Add(Unescape(line.Substring(6))); break;
                 }
             }
-            if (!document.Body.OfType<Paragraph>().Any())
-                document.Body.Add(new Paragraph(document.Body, "Normal", WdParagraphAlignment.wdAlignParagraphLeft, ""));
+            LastParagraph(document.Body);
             document.Selection.Place(document.Body.OfType<Paragraph>().First(), 0, 0);
             return document;
         }

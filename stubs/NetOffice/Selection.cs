@@ -41,7 +41,6 @@ namespace NetOffice.WordApi
 
         internal void Place(Paragraph paragraph, int start, int length, bool wholeParagraph = false)
         {
-            paragraph.Document = document;
             Paragraph = paragraph;
             this.start = start;
             this.length = length;
@@ -49,7 +48,7 @@ namespace NetOffice.WordApi
         }
 
         public Range Range { get { return new Range(document, Paragraph, start, length); } }
-        public Paragraphs Paragraphs { get { return new Paragraphs(Paragraph); } }
+        public Paragraphs Paragraphs { get { return new Paragraphs(document, Paragraph); } }
         public InlineShapes InlineShapes { get { return new InlineShapes(this); } }
 
         public Range GoTo(object What, object Which, object Count, object Name)
@@ -147,9 +146,7 @@ namespace NetOffice.WordApi
                 mainStart = start;
             }
             List<object> story = view == WdSeekView.wdSeekCurrentPageHeader ? document.Header : document.Footer;
-            if (!story.OfType<Paragraph>().Any())
-                story.Add(new Paragraph(story, "Normal", WdParagraphAlignment.wdAlignParagraphLeft, ""));
-            Paragraph last = story.OfType<Paragraph>().Last();
+            Paragraph last = _Document.LastParagraph(story);
             Place(last, last.Text.Length, 0);
         }
     }
@@ -221,10 +218,13 @@ namespace NetOffice.WordApi
 
     public class Paragraphs
     {
+        private readonly _Document document;
         private readonly Paragraph paragraph;
-        internal Paragraphs(Paragraph paragraph) { this.paragraph = paragraph; }
+        internal Paragraphs(_Document document, Paragraph paragraph) { this.document = document; this.paragraph = paragraph; }
         public WdParagraphAlignment Alignment { set { paragraph.Alignment = value; } }
-        public Paragraph Last { get { return paragraph; } }
+
+        // The selection's paragraph, tied to its document so that its Range can select it.
+        public Paragraph Last { get { paragraph.Document = document; return paragraph; } }
     }
 
     public class ParagraphFormat

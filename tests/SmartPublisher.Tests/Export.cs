@@ -16,7 +16,8 @@ namespace SmartPublisher.Tests
     {
         public static readonly string Stubs = FindStubs();
         public static readonly string Template = Path.Combine(Stubs, "_Smart_Publisher_Template_A4.dot");
-        public static readonly string Date = new DateTime(2012, 3, 5, 14, 30, 0).ToShortDateString() + "  " + new DateTime(2012, 3, 5, 14, 30, 0).ToShortTimeString();
+        private static readonly DateTime Coded = new DateTime(2012, 3, 5, 14, 30, 0);
+        public static readonly string Date = Coded.ToShortDateString() + "  " + Coded.ToShortTimeString();
         private static int lastId;
 
         public readonly string Root = Path.Combine(Path.GetTempPath(), "sp-" + Guid.NewGuid().ToString("N"));
