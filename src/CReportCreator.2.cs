@@ -85,7 +85,8 @@ namespace SmartPublisher
             if(list.Count != 0)
             {
                 // Two characters are seeded so the two-character cut below never goes negative. If
-                // no variable matches, the seed is what gets cut, leaving just ";".
+                // no variable matches, the seed is what gets cut, leaving just ";"; otherwise the
+                // seed is trimmed off the front.
                 variablesVar = "  ";
             }
 
@@ -126,7 +127,7 @@ namespace SmartPublisher
                             {
                                 // Removes the ", " after the last matched value before closing the
                                 // piece with ";".
-                                variablesVar = variablesVar.Substring(0, variablesVar.Length - 2);
+                                variablesVar = variablesVar.Substring(0, variablesVar.Length - 2).TrimStart();
                                 variablesVar = variablesVar + ";";
                             }
                         }
@@ -212,14 +213,18 @@ namespace SmartPublisher
                     result = result + weight;
                 }
             }
-            // Drops the final character, which is the ";" ending the last piece added, e.g.
-            // "[Doc1; Paragraph: 3-5;" becomes "[Doc1; Paragraph: 3-5". With no piece chosen, the
-            // "[" itself is removed and the result is "".
-            result = result.Substring(0, result.Length - 1);
-            // The closing "]" is appended only when one of these five flags is set.
-            if(source == true || authorbool == true || timestamp == true || wightscore == true || documentBool == true)
+            // Drops the ";" ending the last piece added and the " " before an empty last piece,
+            // e.g. "[Doc1; Paragraph: 3-5;" and "[Doc1; Paragraph: 3-5; " become
+            // "[Doc1; Paragraph: 3-5".
+            result = result.TrimEnd(' ', ';');
+            // The closing "]" is appended when a piece was written; otherwise the result is "".
+            if(result != "[")
             {
                 result = result + "]";
+            }
+            else
+            {
+                result = "";
             }
             GC.Collect();
             return result;

@@ -242,7 +242,16 @@ namespace SmartPublisher
             oStreamFile.WriteLine("saving new template path");
             // After SaveAs, Doc refers to the saved copy, so the style test below runs on the same
             // styles the page documents will inherit.
-            Doc.SaveAs(filename, oMissing, oMissing, oMissing, falseObject, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing);
+            try
+            {
+                Doc.SaveAs(filename, oMissing, oMissing, oMissing, falseObject, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing);
+            }
+            catch
+            {
+                wordApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
+                wordApp.Dispose();
+                throw;
+            }
             oStreamFile.WriteLine("saving new template path ok");
 
             // With quote set, each text segment and each media placeholder is typed between
@@ -286,11 +295,11 @@ namespace SmartPublisher
 
             oStreamFile.WriteLine("get all fonts ok");
 
-            // Everything from here to the end of the page loop sits in one try with an empty
-            // catch. An exception in any page ends all remaining top-level codes; such exceptions
-            // include a missing attribute, an unparsable weight or date, or the progress bar
-            // passing its Maximum. The page being built is left unsaved, Word is still quit below,
-            // and count then reflects only the pages saved before the failure.
+            // Everything from here to the end of the page loop sits in one try. An exception in
+            // any page ends all remaining top-level codes; such exceptions include a missing
+            // attribute, an unparsable weight or date, or the progress bar passing its Maximum.
+            // The page being built is left unsaved, the catch logs the failure and quits Word, and
+            // the exception is passed on to the caller.
             try
             {
                 // The template copy is closed here. Page documents are opened from its saved file,
@@ -377,7 +386,7 @@ namespace SmartPublisher
                                 // the run ends.
                                 CodingSort C1 = new CodingSort();
                                 C1.id = a.Attributes["id"].Value;
-                                C1.score = a.Attributes["weight"].Value;
+                                C1.score = a.Attributes["weight"].Value == "" ? "0" : a.Attributes["weight"].Value;
                                 CSortC.Add(C1);
                             }
 
@@ -389,10 +398,10 @@ namespace SmartPublisher
                             // weights 3, 1, 2 the first pass gives 1, 3, 2 and then 1, 2, 3, and
                             // the second pass swaps nothing and ends the loop. Swaps happen only
                             // when one weight is strictly greater than the next, so codings with
-                            // equal weight keep their order from the export. Every weight must be
-                            // a decimal integer here: Convert.ToInt32 throws FormatException on an
-                            // empty or non-numeric string, and the catch around the page loop then
-                            // ends the run.
+                            // equal weight keep their order from the export. An empty weight was
+                            // stored as "0"; any other weight must be a decimal integer here:
+                            // Convert.ToInt32 throws FormatException on a non-numeric string, and
+                            // the catch around the page loop then ends the run.
                             do
                             {
                                 aenderung = true;
@@ -666,7 +675,7 @@ namespace SmartPublisher
                                     {
                                         CodingSort C1 = new CodingSort();
                                         C1.id = a.Attributes["id"].Value;
-                                        C1.score = a.Attributes["weight"].Value;
+                                        C1.score = a.Attributes["weight"].Value == "" ? "0" : a.Attributes["weight"].Value;
                                         CSortC2.Add(C1);
                                     }
 
@@ -862,7 +871,7 @@ namespace SmartPublisher
                                             {
                                                 CodingSort C1 = new CodingSort();
                                                 C1.id = a.Attributes["id"].Value;
-                                                C1.score = a.Attributes["weight"].Value;
+                                                C1.score = a.Attributes["weight"].Value == "" ? "0" : a.Attributes["weight"].Value;
                                                 CSortC3.Add(C1);
                                             }
 
@@ -1052,7 +1061,7 @@ namespace SmartPublisher
                                                     {
                                                         CodingSort C1 = new CodingSort();
                                                         C1.id = a.Attributes["id"].Value;
-                                                        C1.score = a.Attributes["weight"].Value;
+                                                        C1.score = a.Attributes["weight"].Value == "" ? "0" : a.Attributes["weight"].Value;
                                                         CSortC4.Add(C1);
                                                     }
 
@@ -1240,7 +1249,7 @@ namespace SmartPublisher
                                                             {
                                                                 CodingSort C1 = new CodingSort();
                                                                 C1.id = a.Attributes["id"].Value;
-                                                                C1.score = a.Attributes["weight"].Value;
+                                                                C1.score = a.Attributes["weight"].Value == "" ? "0" : a.Attributes["weight"].Value;
                                                                 CSortC5.Add(C1);
                                                             }
 
@@ -1427,7 +1436,7 @@ namespace SmartPublisher
                                                                     {
                                                                         CodingSort C1 = new CodingSort();
                                                                         C1.id = a.Attributes["id"].Value;
-                                                                        C1.score = a.Attributes["weight"].Value;
+                                                                        C1.score = a.Attributes["weight"].Value == "" ? "0" : a.Attributes["weight"].Value;
                                                                         CSortC6.Add(C1);
                                                                     }
 
@@ -1615,7 +1624,7 @@ namespace SmartPublisher
                                                                             {
                                                                                 CodingSort C1 = new CodingSort();
                                                                                 C1.id = a.Attributes["id"].Value;
-                                                                                C1.score = a.Attributes["weight"].Value;
+                                                                                C1.score = a.Attributes["weight"].Value == "" ? "0" : a.Attributes["weight"].Value;
                                                                                 CSortC7.Add(C1);
                                                                             }
 
@@ -1803,7 +1812,7 @@ namespace SmartPublisher
                                                                                     {
                                                                                         CodingSort C1 = new CodingSort();
                                                                                         C1.id = a.Attributes["id"].Value;
-                                                                                        C1.score = a.Attributes["weight"].Value;
+                                                                                        C1.score = a.Attributes["weight"].Value == "" ? "0" : a.Attributes["weight"].Value;
                                                                                         CSortC8.Add(C1);
                                                                                     }
 
@@ -1998,7 +2007,7 @@ namespace SmartPublisher
                                                                                             {
                                                                                                 CodingSort C1 = new CodingSort();
                                                                                                 C1.id = a.Attributes["id"].Value;
-                                                                                                C1.score = a.Attributes["weight"].Value;
+                                                                                                C1.score = a.Attributes["weight"].Value == "" ? "0" : a.Attributes["weight"].Value;
                                                                                                 CSortC9.Add(C1);
                                                                                             }
 
@@ -2194,10 +2203,13 @@ namespace SmartPublisher
             }
             catch
             {
+                oStreamFile.WriteLine("create pages error");
+                wordApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
+                wordApp.Dispose();
+                throw;
             }
 
-            // Every finished page has already been saved. Quitting without saving only discards a
-            // page left open by an exception.
+            // Every finished page has already been saved, so Word is quit without saving.
             wordApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
             wordApp.Dispose();
 

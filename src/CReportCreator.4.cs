@@ -196,7 +196,16 @@ namespace SmartPublisher
             oStreamFile.WriteLine("saving new template path");
             // Saved only after the placeholders and pages are cleared, so pages built from doc.dot
             // inherit the styles without the template's content.
-            doc.SaveAs(oTemplate, oMissing, oMissing, oMissing, oFalse, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing);
+            try
+            {
+                doc.SaveAs(oTemplate, oMissing, oMissing, oMissing, oFalse, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing, oMissing);
+            }
+            catch
+            {
+                winword.Quit(WdSaveOptions.wdDoNotSaveChanges);
+                winword.Dispose();
+                throw;
+            }
             oStreamFile.WriteLine("saving new template path ok");
 
             try
@@ -236,6 +245,8 @@ namespace SmartPublisher
                 // -3 means the export has no /MAXQDA/CODESYSTEM node.
                 if (students_node == null)
                 {
+                    winword.Quit(WdSaveOptions.wdDoNotSaveChanges);
+                    winword.Dispose();
                     return -3;
                 }
 
@@ -299,11 +310,11 @@ namespace SmartPublisher
                             // Get Coding's scores
                             foreach (XmlNode subsubnode in subode2.ChildNodes)
                             {
-                                // Only id and raw weight are kept. The sort works on these pairs
-                                // and leaves the XML order untouched.
+                                // Only id and weight are kept, an empty weight as "0". The sort
+                                // works on these pairs and leaves the XML order untouched.
                                 CodingSort subitem = new CodingSort();
                                 subitem.id = subsubnode.Attributes["id"].Value;
-                                subitem.score = subsubnode.Attributes["weight"].Value;
+                                subitem.score = subsubnode.Attributes["weight"].Value == "" ? "0" : subsubnode.Attributes["weight"].Value;
                                 s.Add(subitem);
                             }
                             
@@ -543,7 +554,7 @@ namespace SmartPublisher
                                     {
                                         CodingSort subitem = new CodingSort();
                                         subitem.id = subsubnode.Attributes["id"].Value;
-                                        subitem.score = subsubnode.Attributes["weight"].Value;
+                                        subitem.score = subsubnode.Attributes["weight"].Value == "" ? "0" : subsubnode.Attributes["weight"].Value;
                                         s3.Add(subitem);
                                     }
 
@@ -731,7 +742,7 @@ namespace SmartPublisher
                                             {
                                                 CodingSort subitem = new CodingSort();
                                                 subitem.id = subsubnode.Attributes["id"].Value;
-                                                subitem.score = subsubnode.Attributes["weight"].Value;
+                                                subitem.score = subsubnode.Attributes["weight"].Value == "" ? "0" : subsubnode.Attributes["weight"].Value;
                                                 s4.Add(subitem);
                                             }
 
@@ -914,7 +925,7 @@ namespace SmartPublisher
                                                     {
                                                         CodingSort subitem = new CodingSort();
                                                         subitem.id = subsubnode.Attributes["id"].Value;
-                                                        subitem.score = subsubnode.Attributes["weight"].Value;
+                                                        subitem.score = subsubnode.Attributes["weight"].Value == "" ? "0" : subsubnode.Attributes["weight"].Value;
                                                         s5.Add(subitem);
                                                     }
 
@@ -1097,7 +1108,7 @@ namespace SmartPublisher
                                                             {
                                                                 CodingSort subitem = new CodingSort();
                                                                 subitem.id = subsubnode.Attributes["id"].Value;
-                                                                subitem.score = subsubnode.Attributes["weight"].Value;
+                                                                subitem.score = subsubnode.Attributes["weight"].Value == "" ? "0" : subsubnode.Attributes["weight"].Value;
                                                                 s6.Add(subitem);
                                                             }
 
@@ -1277,7 +1288,7 @@ namespace SmartPublisher
                                                                     {
                                                                         CodingSort subitem = new CodingSort();
                                                                         subitem.id = subsubnode.Attributes["id"].Value;
-                                                                        subitem.score = subsubnode.Attributes["weight"].Value;
+                                                                        subitem.score = subsubnode.Attributes["weight"].Value == "" ? "0" : subsubnode.Attributes["weight"].Value;
                                                                         s7.Add(subitem);
                                                                     }
 
@@ -1458,7 +1469,7 @@ namespace SmartPublisher
                                                                             {
                                                                                 CodingSort subitem = new CodingSort();
                                                                                 subitem.id = subsubnode.Attributes["id"].Value;
-                                                                                subitem.score = subsubnode.Attributes["weight"].Value;
+                                                                                subitem.score = subsubnode.Attributes["weight"].Value == "" ? "0" : subsubnode.Attributes["weight"].Value;
                                                                                 s8.Add(subitem);
                                                                             }
 
@@ -1639,7 +1650,7 @@ namespace SmartPublisher
                                                                                     {
                                                                                         CodingSort subitem = new CodingSort();
                                                                                         subitem.id = subsubnode.Attributes["id"].Value;
-                                                                                        subitem.score = subsubnode.Attributes["weight"].Value;
+                                                                                        subitem.score = subsubnode.Attributes["weight"].Value == "" ? "0" : subsubnode.Attributes["weight"].Value;
                                                                                         s9.Add(subitem);
                                                                                     }
 
@@ -1823,7 +1834,7 @@ namespace SmartPublisher
                                                                                             {
                                                                                                 CodingSort subitem = new CodingSort();
                                                                                                 subitem.id = subsubnode.Attributes["id"].Value;
-                                                                                                subitem.score = subsubnode.Attributes["weight"].Value;
+                                                                                                subitem.score = subsubnode.Attributes["weight"].Value == "" ? "0" : subsubnode.Attributes["weight"].Value;
                                                                                                 s10.Add(subitem);
                                                                                             }
 
@@ -2006,6 +2017,10 @@ namespace SmartPublisher
             }
             catch
             {
+                oStreamFile.WriteLine("create pages error");
+                winword.Quit(WdSaveOptions.wdDoNotSaveChanges);
+                winword.Dispose();
+                throw;
             }
             // success - close application
             winword.Quit(WdSaveOptions.wdDoNotSaveChanges);
@@ -2015,9 +2030,8 @@ namespace SmartPublisher
             oStreamFile.WriteLine("");
 
             // This is the file counter, not a plain count of pages. It starts at 1 and grows after
-            // each saved page, so three saved pages return 4. It is also reached after an
-            // exception inside the page loop. That exception is swallowed, and the value then
-            // reflects only the pages saved before it.
+            // each saved page, so three saved pages return 4. An exception inside the page loop
+            // is logged and passed on to the caller instead.
             return emptydotCounter;
         }
     }

@@ -211,7 +211,16 @@ namespace SmartPublisher
             // pathTemplate, so the cleared content and the styles carry over to each chapter.
             object pathLocation = defaultTemplate;
             oStreamFile.WriteLine("saving new template path");
-            ((NetOffice.WordApi._Document)Document).SaveAs(pathLocation, Missing, Missing, Missing, saveLocation, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing);
+            try
+            {
+                ((NetOffice.WordApi._Document)Document).SaveAs(pathLocation, Missing, Missing, Missing, saveLocation, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing);
+            }
+            catch
+            {
+                MyApp.Quit(WSaveOptions.wdDoNotSaveChanges);
+                MyApp.Dispose();
+                throw;
+            }
             oStreamFile.WriteLine("saving new template path ok");
 
             //====     Set Fonts 
@@ -250,8 +259,8 @@ namespace SmartPublisher
             }
             oStreamFile.WriteLine("get all fonts ok");
 
-            // Any exception while writing chapters is swallowed. Word is still quit, and the
-            // chapter count reached so far is returned.
+            // Any exception while writing chapters is logged, Word is quit, and the exception is
+            // passed on to the caller.
             try
             {
                 ((NetOffice.WordApi._Document)Document).Close();
@@ -477,6 +486,10 @@ namespace SmartPublisher
             }
             catch
             {
+                oStreamFile.WriteLine("create pages error");
+                MyApp.Quit(WSaveOptions.wdDoNotSaveChanges);
+                MyApp.Dispose();
+                throw;
             }
 
             MyApp.Quit(WSaveOptions.wdDoNotSaveChanges);

@@ -88,6 +88,7 @@ namespace SmartPublisher
             if (sXMLPath == "")
             {
                 oStreamFile.WriteLine("found no xml-path");
+                oStreamFile.Close();
                 return;
             }
             oStreamFile.WriteLine("found xml-path");
@@ -99,6 +100,7 @@ namespace SmartPublisher
 
             ReadXml();
             CreateDoc();
+            oStreamFile.Close();
         }
 
 
@@ -127,15 +129,16 @@ namespace SmartPublisher
                 String uk = ch5.ToString();
 
                 oStreamFile.WriteLine("replace character for loading");
-                File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), @"\u000B", "\r"));
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), @"\u0003", @""));
-                File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), @"\u0010", "\n"));
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), @"\u0001", @""));
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), @"\u001D", @""));
 
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), ff, @""));
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), lf, @""));
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), cr, @""));
+                // VT and DLE mark line breaks; they become CR and LF only after those are stripped.
+                File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), @"\u000B", "\r"));
+                File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), @"\u0010", "\n"));
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), can, @""));
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), stx, @""));
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), uk, @""));
@@ -399,8 +402,8 @@ namespace SmartPublisher
 
                 int nDocs = 1;
                 CReportCreator Creator = new CReportCreator();
-                // A failure inside the creator is only logged. nDocs then stays 1, so the report
-                // is still built with title page and lists but with no inserted pages.
+                // A failure inside the creator is logged and passed on, so the outer catch ends
+                // the run with its message and no report.
                 try
                 {
                     switch (nSortMode)          // 1 = System, 2 = Weight incl., 3 = Weight decl.
@@ -422,6 +425,7 @@ namespace SmartPublisher
                 catch
                 {
                     oStreamFile.WriteLine("Crash in Creator.Rep()");
+                    throw;
                 }
 
                 PBBar.Update();
@@ -432,8 +436,7 @@ namespace SmartPublisher
 
 
                 // -2 and -3 are the creator's error codes for a bad template and a bad XML. Any
-                // other value, including the initial 1 kept when Rep throws, carries on with the
-                // Word part.
+                // other value carries on with the Word part.
                 if (nDocs == -2)
                 {
                     oStreamFile.WriteLine("Report return wrong template");
@@ -708,6 +711,7 @@ namespace SmartPublisher
                     catch
                     {
                         oStreamFile.WriteLine("Can't save File");
+                        MessageBox.Show("Can't save File \n\n" + s);
                     }
                 }
                 oStreamFile.WriteLine("save function finished");
@@ -849,9 +853,8 @@ namespace SmartPublisher
 
         private void SytemInfo(StreamWriter oStreamFile)
         {
-            // "hh" is the 12-hour clock with no AM/PM marker, so morning and evening times look
-            // the same in the log.
-            string sStrDateTime = "Date/Time: " + DateTime.Now.ToString("yyyy.MM.dd hh:mm:ss");
+            // "HH" is the 24-hour clock, so morning and evening times differ in the log.
+            string sStrDateTime = "Date/Time: " + DateTime.Now.ToString("yyyy.MM.dd HH:mm:ss");
             oStreamFile.WriteLine(sStrDateTime);
 
             #region .NetFramwork versions
@@ -890,6 +893,7 @@ namespace SmartPublisher
                     WordPath = key.GetValue(string.Empty).ToString();
             }
             catch { }
+            if (key != null) key.Close();
 
             // The per-user App Paths entry for winword.exe is tried first, and the machine-wide
             // entry only when that yields nothing.

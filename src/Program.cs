@@ -21,11 +21,11 @@ namespace SmartPublisher
             // Must run before any form is created for the styles to apply.
             if (Settings.Default.vstyles == true) Application.EnableVisualStyles();
 
-            if (args.Length != 0)
+            // The export path and the log folder are both needed; with fewer arguments it ends.
+            if (args.Length > 1)
             {
-                // Strips the first two characters, so an argument shorter than two throws; a lone
-                // argument also throws at args[1].
-                args[0] = args[0].Substring(2);
+                // Strips the first two characters; a shorter argument leaves no path.
+                args[0] = args[0].Length < 2 ? "" : args[0].Substring(2);
                 args[0] = args[0].TrimStart();
                 args[0] = args[0].TrimEnd();
                 CSmartPublisher smarty = new CSmartPublisher();
@@ -52,12 +52,14 @@ namespace SmartPublisher
             {
                 _curUserKey = _regKey.OpenSubKey(_regKeyAppPath + _fileNameWord, false);
                 if (_curUserKey != null)
-                    _wordFilePath = _curUserKey.GetValue(string.Empty).ToString();
+                    _wordFilePath = Convert.ToString(_curUserKey.GetValue(string.Empty));
             }
             catch
             {
                 return false;
             }
+            if (_curUserKey != null)
+                _curUserKey.Close();
 
             _regKey = Registry.LocalMachine;
             // The machine-wide key is consulted only when the per-user lookup gave no path.
@@ -75,7 +77,6 @@ namespace SmartPublisher
                 }
             }
 
-            // Only the last key held here is closed; the per-user key is not.
             if (_regKey != null)
                 _regKey.Close();
 

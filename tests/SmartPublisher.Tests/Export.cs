@@ -40,7 +40,7 @@ namespace SmartPublisher.Tests
                 + string.Concat(values.Select(v => "<OPTION id=\"" + v.Key + "\">" + SecurityElement.Escape(v.Value) + "</OPTION>"))
                 + "</OPTIONS><STRINGS><STRING id=\"102427\">Absatz</STRING><STRING id=\"102430\">Autor</STRING><STRING id=\"102431\">Gewicht</STRING>"
                 + "<STRING id=\"102435\">Nr.</STRING><STRING id=\"102436\">Dokument</STRING><STRING id=\"102411\">Inhalt</STRING><STRING id=\"102412\">Dokumente</STRING></STRINGS>"
-                + "<DOCUMENTS><DOCUMENT id=\"1\" name=\"Doc A\" author=\"anna\" /><DOCUMENT id=\"2\" name=\"Doc B\" author=\"ben\" /></DOCUMENTS>"
+                + "<DOCUMENTS><DOCUMENT id=\"1\" name=\"Doc A\" author=\"anna\"><VARS><VAR id=\"7\">teacher</VAR></VARS></DOCUMENT><DOCUMENT id=\"2\" name=\"Doc B\" author=\"ben\" /></DOCUMENTS>"
                 + codeSystem + "</MAXQDA>");
         }
 
@@ -54,7 +54,7 @@ namespace SmartPublisher.Tests
         public static string Codings(params string[] codings) { return "<CODINGS>" + string.Concat(codings) + "</CODINGS>"; }
 
         // Text and pictures give pos1-pos2 as 1-2, audio pos11-pos21 as 11-12.
-        public static string Coding(string type, int weight, string text, int doc = 1, string comment = "")
+        public static string Coding(string type, object weight, string text, int doc = 1, string comment = "")
         {
             return "<CODING id=\"" + ++lastId + "\" type=\"" + type + "\" doc_id=\"" + doc + "\" pos1=\"1\" pos2=\"2\" pos11=\"11\" pos21=\"12\" author=\""
                 + (doc == 1 ? "anna" : "ben") + "\" weight=\"" + weight + "\" date=\"20120305143000\" comment=\"" + comment + "\">" + SecurityElement.Escape(text) + "</CODING>";
@@ -72,14 +72,16 @@ namespace SmartPublisher.Tests
             File.WriteAllText(Path.Combine(Folder, path), "");
         }
 
-        // Runs one of the page builders as CSmartPublisher calls it.
-        public int Pages(string method, int min = 0, int max = 100, string template = null)
+        // Runs one of the page builders as CSmartPublisher calls it; with a variable id, the source
+        // line shows that variable alone.
+        public int Pages(string method, int min = 0, int max = 100, string template = null, string variable = null)
         {
+            bool all = variable == null;
             var xml = new XmlDocument();
             xml.Load(Folder + "/export.xml");
             using (var log = new StreamWriter(Root + "/pages.log"))
                 return (int)typeof(CReportCreator).GetMethod(method).Invoke(new CReportCreator(), new object[] { new ProgressBar(), xml, "", Xml,
-                    true, true, true, true, true, true, false, min, max, "", new List<string>(), "", PageFolder, template ?? Template, log });
+                    all, all, all, all, all, all, !all, min, max, "", all ? new List<string>() : new List<string> { variable }, "", PageFolder, template ?? Template, log });
         }
 
         public string Page(int number) { return Folder + "/doc/doc" + number + ".doc"; }

@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 using static SmartPublisher.Tests.Export;
 
@@ -38,14 +40,14 @@ namespace SmartPublisher.Tests
         private static Export Weighted()
         {
             return new Export(CodeSystem(Code(1, "A",
-                Codings(Coding("1", 50, "w50"), Coding("1", 10, "w10"), Coding("1", 30, "w30 first"), Coding("1", 30, "w30 second")),
+                Codings(Coding("1", 50, "w50"), Coding("1", "", "none"), Coding("1", 10, "w10"), Coding("1", 30, "w30 first"), Coding("1", 30, "w30 second")),
                 Code(2, "B", Codings(Coding("1", 20, "b20"), Coding("1", 40, "b40"))))));
         }
 
         [Theory]
-        [InlineData("Rep_weight_inc", "w10|w30 first|w30 second|w50|b20|b40")]
-        [InlineData("Rep_weight_dec", "w50|w30 first|w30 second|w10|b40|b20")]
-        public void WeightOrderSortsEachCodingsBlockAndKeepsEqualWeightsInOrder(string method, string texts)
+        [InlineData("Rep_weight_inc", "none|w10|w30 first|w30 second|w50|b20|b40")]
+        [InlineData("Rep_weight_dec", "w50|w30 first|w30 second|w10|none|b40|b20")]
+        public void WeightOrderSortsEachCodingsBlockAndKeepsEqualWeightsInOrderWithAnEmptyWeightAsZero(string method, string texts)
         {
             Export export = Weighted();
 
@@ -53,7 +55,7 @@ namespace SmartPublisher.Tests
 
             Assert.Equal(texts.Split('|').Select(t => "\"" + t + "\""), Texts(export.Page(1)));
             Assert.Equal(new[] { "MQ_Header1 A", "MQ_Header2 B" }, Paragraphs(export.Page(1)).Where(p => p.StartsWith("MQ_Header")));
-            Assert.Equal(new[] { "1.", "2.", "3.", "4.", "1.", "2." }, Numbers(export));
+            Assert.Equal(new[] { "1.", "2.", "3.", "4.", "5.", "1.", "2." }, Numbers(export));
         }
 
         private static string[] Numbers(Export export)
@@ -89,6 +91,30 @@ namespace SmartPublisher.Tests
 
             Assert.Equal(numbers, string.Join(" ", Numbers(export)));
             Assert.Contains("MQ_Standard \\(there.png\\)", Paragraphs(export.Page(1)));
+        }
+
+        [Fact]
+        public void SourceLineWithTheVariablesAloneIsClosed()
+        {
+            var export = new Export(CodeSystem(Code(1, "A", Codings(Coding("1", 10, "a")))));
+
+            export.Pages("Rep", variable: "7");
+
+            Assert.Contains("MQ_Source [teacher]", Paragraphs(export.Page(1)));
+        }
+
+        [Theory]
+        [InlineData("Rep")]
+        [InlineData("Rep_weight_inc")]
+        [InlineData("Rep_weight_dec")]
+        public void MalformedCodingFailsThePageRunInsteadOfDroppingTheRestSilently(string method)
+        {
+            var export = new Export(CodeSystem(Code(1, "A", Codings(Coding("1", 10, "a"), Coding("1", "ten", "b"))), Code(2, "B", Codings(Coding("1", 10, "c")))));
+
+            var error = Assert.Throws<TargetInvocationException>(() => export.Pages(method));
+
+            Assert.IsType<FormatException>(error.InnerException);
+            Assert.Contains("create pages error", Lines(export.Root + "/pages.log"));
         }
 
         [Theory]

@@ -15,6 +15,8 @@ namespace SmartPublisher.Tests
             var export = new Export(CodeSystem(Code(1, "A", Codings(Coding("1", 10, "a")))));
 
             Assert.Equal(0, Start());
+            Assert.Equal(0, Start("-f" + export.Xml));
+            Assert.False(File.Exists(export.Root + "/SmartPublisherLog.txt"));
             Assert.Equal(0, Start("-f" + export.Xml, export.Root));
 
             var log = Lines(export.Root + "/SmartPublisherLog.txt");
