@@ -125,7 +125,7 @@ namespace SmartPublisher
             //--- delete ranges
             try
             {
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.GoTo(What, Missing, Missing, "Date").Delete();
+                MyApp.Selection.Range.GoTo(What, Missing, Missing, "Date").Delete();
             }
             catch
             {
@@ -134,63 +134,63 @@ namespace SmartPublisher
             // still has the others deleted.
             try
             {
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.GoTo(What, Missing, Missing, "Title").Delete();
+                MyApp.Selection.Range.GoTo(What, Missing, Missing, "Title").Delete();
             }
             catch
             {
             }
             try
             {
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.GoTo(What, Missing, Missing, "Subtitle").Delete();
+                MyApp.Selection.Range.GoTo(What, Missing, Missing, "Subtitle").Delete();
             }
             catch
             {
             }
             try
             {
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.GoTo(What, Missing, Missing, "Image1").Delete();
+                MyApp.Selection.Range.GoTo(What, Missing, Missing, "Image1").Delete();
             }
             catch
             {
             }
             try
             {
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.GoTo(What, Missing, Missing, "Image2").Delete();
+                MyApp.Selection.Range.GoTo(What, Missing, Missing, "Image2").Delete();
             }
             catch
             {
             }
             try
             {
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.GoTo(What, Missing, Missing, "ContentTable").Delete();
+                MyApp.Selection.Range.GoTo(What, Missing, Missing, "ContentTable").Delete();
             }
             catch
             {
             }
             try
             {
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.GoTo(What, Missing, Missing, "DocumentList").Delete();
+                MyApp.Selection.Range.GoTo(What, Missing, Missing, "DocumentList").Delete();
             }
             catch
             {
             }
             try
             {
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.GoTo(What, Missing, Missing, "Documents").Delete();
+                MyApp.Selection.Range.GoTo(What, Missing, Missing, "Documents").Delete();
             }
             catch
             {
             }
             try
             {
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.GoTo(What, Missing, Missing, "Table").Delete();
+                MyApp.Selection.Range.GoTo(What, Missing, Missing, "Table").Delete();
             }
             catch
             {
             }
             try
             {
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.GoTo(What, Missing, Missing, "Codings").Delete();
+                MyApp.Selection.Range.GoTo(What, Missing, Missing, "Codings").Delete();
             }
             catch
             {
@@ -198,13 +198,13 @@ namespace SmartPublisher
             oStreamFile.WriteLine("deleting template ranges ok");
 
             //delete pages
-            int TotalPages = (int)((NetOffice.WordApi._Document)Document).ComputeStatistics(WStatistic.wdStatisticPages, Missing);
+            int TotalPages = Document.ComputeStatistics(WStatistic.wdStatisticPages, Missing);
             // "\Page" is the predefined bookmark for the page holding the selection. Deleting it
             // once per counted page is meant to empty the body and keep only the styles for the
             // chapter template.
             for (int i = 0; i < TotalPages; i++)
             {
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.GoTo(What, Missing, Missing, "\\Page").Delete();
+                MyApp.Selection.Range.GoTo(What, Missing, Missing, "\\Page").Delete();
             }
 
             // Every chapter document below is created from this saved copy rather than from
@@ -213,7 +213,7 @@ namespace SmartPublisher
             oStreamFile.WriteLine("saving new template path");
             try
             {
-                ((NetOffice.WordApi._Document)Document).SaveAs(pathLocation, Missing, Missing, Missing, saveLocation, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing);
+                Document.SaveAs(pathLocation, Missing, Missing, Missing, saveLocation, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing);
             }
             catch
             {
@@ -236,23 +236,23 @@ namespace SmartPublisher
             {
 
                 oStreamFile.WriteLine("get all fonts");
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Header1";
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Header2";
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Header3";
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Header4";
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Header5";
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Header6";
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Header7";
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Header8";
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Header9";
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Numbering";
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Standard";
-                ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Source";
+                MyApp.Selection.Range.Style = "MQ_Header1";
+                MyApp.Selection.Range.Style = "MQ_Header2";
+                MyApp.Selection.Range.Style = "MQ_Header3";
+                MyApp.Selection.Range.Style = "MQ_Header4";
+                MyApp.Selection.Range.Style = "MQ_Header5";
+                MyApp.Selection.Range.Style = "MQ_Header6";
+                MyApp.Selection.Range.Style = "MQ_Header7";
+                MyApp.Selection.Range.Style = "MQ_Header8";
+                MyApp.Selection.Range.Style = "MQ_Header9";
+                MyApp.Selection.Range.Style = "MQ_Numbering";
+                MyApp.Selection.Range.Style = "MQ_Standard";
+                MyApp.Selection.Range.Style = "MQ_Source";
             }
             catch
             {
                 oStreamFile.WriteLine("get all fonts error");
-                ((NetOffice.WordApi._Document)Document).Close();
+                Document.Close();
                 MyApp.Quit(WSaveOptions.wdDoNotSaveChanges);
                 MyApp.Dispose();
                 return -2;
@@ -263,7 +263,7 @@ namespace SmartPublisher
             // passed on to the caller.
             try
             {
-                ((NetOffice.WordApi._Document)Document).Close();
+                Document.Close();
                 Document = null;
 
 
@@ -293,22 +293,22 @@ namespace SmartPublisher
                     // drops the picture; the space and heading are still written.
                     if (Convert.ToInt32(VARIABLE.Attributes["id"].Value) > 900000000)
                     {
-                        ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Header1";
+                        MyApp.Selection.Range.Style = "MQ_Header1";
                         // This reduces to the folder part of xml, including the trailing
                         // backslash. For C:\p\proj.xml it gives C:\p\Img\emocodes\<id>.png. If xml
                         // has no backslash, the prefix is empty.
                         string str = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf(@"\") + 1))) + "Img" + "\\" + "emocodes" + "\\" + VARIABLE.Attributes["id"].Value + ".png";
                         if (File.Exists(str))
                         {
-                            ((NetOffice.WordApi._Application)MyApp).Selection.InlineShapes.AddPicture(str, false, true);
+                            MyApp.Selection.InlineShapes.AddPicture(str, false, true);
                         }
-                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(" ");
+                        MyApp.Selection.TypeText(" ");
                     }
 
-                    ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Header1";
+                    MyApp.Selection.Range.Style = "MQ_Header1";
 
-                    ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(VARIABLE.Attributes["name"].Value);
-                    ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
+                    MyApp.Selection.TypeText(VARIABLE.Attributes["name"].Value);
+                    MyApp.Selection.TypeParagraph();
 
                     foreach (XmlNode _variable in VARIABLE.ChildNodes)
                     {
@@ -348,11 +348,11 @@ namespace SmartPublisher
                                     //text-paragraph
                                     if (typ == "1")
                                     {
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Numbering";
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(Count + ".   ");
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
+                                        MyApp.Selection.Range.Style = "MQ_Numbering";
+                                        MyApp.Selection.TypeText(Count + ".   ");
+                                        MyApp.Selection.TypeParagraph();
 
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Standard";
+                                        MyApp.Selection.Range.Style = "MQ_Standard";
                                         // Trimming on both ends before the markers are replaced
                                         // means a <NewLine> marker at an edge is kept as a line
                                         // break.
@@ -363,19 +363,19 @@ namespace SmartPublisher
                                         // within the same paragraph. "\r\n" starts a new
                                         // paragraph.
                                         txt = txt.Replace("<NewLineSoft>", char.ToString((char)11));
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(Quote + txt + Quote);
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
+                                        MyApp.Selection.TypeText(Quote + txt + Quote);
+                                        MyApp.Selection.TypeParagraph();
 
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Source";
+                                        MyApp.Selection.Range.Style = "MQ_Source";
                                         string memoString = CODING.Attributes["comment"].Value.Trim();
                                         if (memoString.Length != 0)
                                         {
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(memoString);
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
+                                            MyApp.Selection.TypeText(memoString);
+                                            MyApp.Selection.TypeParagraph();
                                         }
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(optionalParameter(xmlDoc, timestampString, CODING.Attributes["doc_id"].Value, CODING.Attributes["pos1"].Value, CODING.Attributes["pos2"].Value, CODING.Attributes["author"].Value, CODING.Attributes["weight"].Value, documentBool,
+                                        MyApp.Selection.TypeText(optionalParameter(xmlDoc, timestampString, CODING.Attributes["doc_id"].Value, CODING.Attributes["pos1"].Value, CODING.Attributes["pos2"].Value, CODING.Attributes["author"].Value, CODING.Attributes["weight"].Value, documentBool,
                                             source, timestamp, weight, author, variables, list));
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
+                                        MyApp.Selection.TypeParagraph();
                                         //Progress
                                         Progressbar.Value = Progressbar.Value + 1;
                                     }
@@ -393,23 +393,23 @@ namespace SmartPublisher
                                         // can therefore skip values.
                                         if (File.Exists(path))
                                         {
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Numbering";
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(Count + ".   ");
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Standard";
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.Range.ParagraphFormat.Alignment = WParagraphAlignment.wdAlignParagraphLeft;
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.InlineShapes.AddPicture(path, false, true);
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Source";
+                                            MyApp.Selection.Range.Style = "MQ_Numbering";
+                                            MyApp.Selection.TypeText(Count + ".   ");
+                                            MyApp.Selection.TypeParagraph();
+                                            MyApp.Selection.Range.Style = "MQ_Standard";
+                                            MyApp.Selection.Range.ParagraphFormat.Alignment = WParagraphAlignment.wdAlignParagraphLeft;
+                                            MyApp.Selection.InlineShapes.AddPicture(path, false, true);
+                                            MyApp.Selection.TypeParagraph();
+                                            MyApp.Selection.Range.Style = "MQ_Source";
                                             string memoString = CODING.Attributes["comment"].Value.Trim();
                                             if (memoString.Length != 0)
                                             {
-                                                ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(memoString);
-                                                ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
+                                                MyApp.Selection.TypeText(memoString);
+                                                MyApp.Selection.TypeParagraph();
                                             }
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(optionalParameter(xmlDoc, timestampString, CODING.Attributes["doc_id"].Value, CODING.Attributes["pos1"].Value, CODING.Attributes["pos2"].Value, CODING.Attributes["author"].Value, CODING.Attributes["weight"].Value, documentBool,
+                                            MyApp.Selection.TypeText(optionalParameter(xmlDoc, timestampString, CODING.Attributes["doc_id"].Value, CODING.Attributes["pos1"].Value, CODING.Attributes["pos2"].Value, CODING.Attributes["author"].Value, CODING.Attributes["weight"].Value, documentBool,
                                             source, timestamp, weight, author, variables, list));
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
+                                            MyApp.Selection.TypeParagraph();
                                             //Progress
                                             Progressbar.Value = Progressbar.Value + 1;
                                         }
@@ -418,30 +418,30 @@ namespace SmartPublisher
                                     //audio
                                     if (typ == "3")
                                     {
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Numbering";
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(Count + ".   ");
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Standard";
+                                        MyApp.Selection.Range.Style = "MQ_Numbering";
+                                        MyApp.Selection.TypeText(Count + ".   ");
+                                        MyApp.Selection.TypeParagraph();
+                                        MyApp.Selection.Range.Style = "MQ_Standard";
 
                                         // Audio codings have no text of their own; this
                                         // placeholder is written between the quote marks instead.
                                         string txt = "<MEDIA>";
                                         txt = txt.TrimStart();
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(Quote + txt + Quote);
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
+                                        MyApp.Selection.TypeText(Quote + txt + Quote);
+                                        MyApp.Selection.TypeParagraph();
 
 
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.Range.Style = "MQ_Source";
+                                        MyApp.Selection.Range.Style = "MQ_Source";
                                         string memoString = CODING.Attributes["comment"].Value.Trim();
                                         if (memoString.Length != 0)
                                         {
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(memoString);
-                                            ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
+                                            MyApp.Selection.TypeText(memoString);
+                                            MyApp.Selection.TypeParagraph();
                                         }
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeText(optionalParameter(xmlDoc, timestampString, CODING.Attributes["doc_id"].Value, CODING.Attributes["pos11"].Value, CODING.Attributes["pos21"].Value, CODING.Attributes["author"].Value, CODING.Attributes["weight"].Value, documentBool,
+                                        MyApp.Selection.TypeText(optionalParameter(xmlDoc, timestampString, CODING.Attributes["doc_id"].Value, CODING.Attributes["pos11"].Value, CODING.Attributes["pos21"].Value, CODING.Attributes["author"].Value, CODING.Attributes["weight"].Value, documentBool,
                                             source, timestamp, weight, author, variables, list));
 
-                                        ((NetOffice.WordApi._Application)MyApp).Selection.TypeParagraph();
+                                        MyApp.Selection.TypeParagraph();
                                         //Progress
                                         Progressbar.Value = Progressbar.Value + 1;
                                     }
@@ -470,13 +470,13 @@ namespace SmartPublisher
                     object filename = pfadXML + "doc" + ChapterCount + ".doc";
                     object Format = WSaveFormat.wdFormatDocument;
                     oStreamFile.WriteLine("saving CodePage: " + filename);
-                    ((NetOffice.WordApi._Document)Document).SaveAs(filename, Format, Missing, Missing,
+                    Document.SaveAs(filename, Format, Missing, Missing,
                         saveLocation, Missing, Missing, Missing, Missing, Missing,
                         Missing, Missing, Missing, Missing, Missing, Missing);
 
                     ChapterCount++;
 
-                    ((NetOffice.WordApi._Document)Document).Close();
+                    Document.Close();
                     Document = null;
                     System.GC.Collect();
                     oStreamFile.WriteLine("saving CodePage ok");
@@ -506,7 +506,7 @@ namespace SmartPublisher
         /// </summary>
         private void WriteCodeLevel(NetOffice.WordApi.Application MyApp, XmlNode CODE, int level, XmlDocument xmlDoc, string xml, string Quote, ProgressBar Progressbar, bool documentBool, bool source, bool timestamp, bool author, bool weight, bool variables, int ScoreMin, int ScoreMax, List<String> list)
         {
-            NetOffice.WordApi.Selection selection = ((NetOffice.WordApi._Application)MyApp).Selection;
+            NetOffice.WordApi.Selection selection = MyApp.Selection;
             string headerStyle = "MQ_Header" + level;
 
             if (Convert.ToInt32(CODE.Attributes["id"].Value) > 900000000)
@@ -557,7 +557,7 @@ namespace SmartPublisher
         /// </summary>
         private void WriteCodings(NetOffice.WordApi.Application MyApp, XmlNode CODINGS, XmlDocument xmlDoc, string xml, string Quote, ProgressBar Progressbar, bool documentBool, bool source, bool timestamp, bool author, bool weight, bool variables, int ScoreMin, int ScoreMax, List<String> list)
         {
-            NetOffice.WordApi.Selection selection = ((NetOffice.WordApi._Application)MyApp).Selection;
+            NetOffice.WordApi.Selection selection = MyApp.Selection;
             string xmlFolder = xml.Substring(0, xml.LastIndexOf(@"\") + 1);
             int Count = 1;
 
