@@ -8,11 +8,7 @@ using Microsoft.Win32;
 using System.Security.Permissions;
 using System.Security;
 using System.Net.NetworkInformation;
-using WDataSourceMatch = NetOffice.WordApi.Enums.WdDataSourceMatch;
-using WSaveOptions = NetOffice.WordApi.Enums.WdSaveOptions;
-using WSaveFormat = NetOffice.WordApi.Enums.WdSaveFormat;
-using WParagraphAlignment = NetOffice.WordApi.Enums.WdParagraphAlignment;
-using WStatistic = NetOffice.WordApi.Enums.WdStatistic;
+using NetOffice.WordApi.Enums;
 
 namespace SmartPublisher
 {
@@ -100,7 +96,7 @@ namespace SmartPublisher
                     System.Windows.Forms.MessageBox.Show(message);
                     oStreamFile.WriteLine("no Permission for Template Path_");
 
-                    MyApp.Quit(WSaveOptions.wdDoNotSaveChanges);
+                    MyApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
                     MyApp.Dispose();
                     return -2;
                 }
@@ -111,7 +107,7 @@ namespace SmartPublisher
                 System.Windows.Forms.MessageBox.Show(message);
                 oStreamFile.WriteLine("no Permission for Template Path");
 
-                MyApp.Quit(WSaveOptions.wdDoNotSaveChanges);
+                MyApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
                 MyApp.Dispose();
                 return -2;
             }
@@ -198,7 +194,7 @@ namespace SmartPublisher
             oStreamFile.WriteLine("deleting template ranges ok");
 
             //delete pages
-            int TotalPages = Document.ComputeStatistics(WStatistic.wdStatisticPages, Missing);
+            int TotalPages = Document.ComputeStatistics(WdStatistic.wdStatisticPages, Missing);
             // "\Page" is the predefined bookmark for the page holding the selection. Deleting it
             // once per counted page is meant to empty the body and keep only the styles for the
             // chapter template.
@@ -217,7 +213,7 @@ namespace SmartPublisher
             }
             catch
             {
-                MyApp.Quit(WSaveOptions.wdDoNotSaveChanges);
+                MyApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
                 MyApp.Dispose();
                 throw;
             }
@@ -253,7 +249,7 @@ namespace SmartPublisher
             {
                 oStreamFile.WriteLine("get all fonts error");
                 Document.Close();
-                MyApp.Quit(WSaveOptions.wdDoNotSaveChanges);
+                MyApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
                 MyApp.Dispose();
                 return -2;
             }
@@ -272,7 +268,7 @@ namespace SmartPublisher
                 if (CODESYSTEM == null)
                 {
                     // No CODESYSTEM -> close the wordApp
-                    MyApp.Quit(WSaveOptions.wdDoNotSaveChanges);
+                    MyApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
                     MyApp.Dispose();
                     return -3;
                 }
@@ -397,7 +393,7 @@ namespace SmartPublisher
                                             MyApp.Selection.TypeText(Count + ".   ");
                                             MyApp.Selection.TypeParagraph();
                                             MyApp.Selection.Range.Style = "MQ_Standard";
-                                            MyApp.Selection.Range.ParagraphFormat.Alignment = WParagraphAlignment.wdAlignParagraphLeft;
+                                            MyApp.Selection.Range.ParagraphFormat.Alignment = WdParagraphAlignment.wdAlignParagraphLeft;
                                             MyApp.Selection.InlineShapes.AddPicture(path, false, true);
                                             MyApp.Selection.TypeParagraph();
                                             MyApp.Selection.Range.Style = "MQ_Source";
@@ -468,7 +464,7 @@ namespace SmartPublisher
 
                     //Saveas to Document Page
                     object filename = pfadXML + "doc" + ChapterCount + ".doc";
-                    object Format = WSaveFormat.wdFormatDocument;
+                    object Format = WdSaveFormat.wdFormatDocument;
                     oStreamFile.WriteLine("saving CodePage: " + filename);
                     Document.SaveAs(filename, Format, Missing, Missing,
                         saveLocation, Missing, Missing, Missing, Missing, Missing,
@@ -487,12 +483,12 @@ namespace SmartPublisher
             catch
             {
                 oStreamFile.WriteLine("create pages error");
-                MyApp.Quit(WSaveOptions.wdDoNotSaveChanges);
+                MyApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
                 MyApp.Dispose();
                 throw;
             }
 
-            MyApp.Quit(WSaveOptions.wdDoNotSaveChanges);
+            MyApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
             MyApp.Dispose();
             oStreamFile.WriteLine("Rep finish");
             oStreamFile.WriteLine("");
@@ -590,7 +586,7 @@ namespace SmartPublisher
                         {
                             // Left alignment is set before the picture is inserted, so that the
                             // inline picture's paragraph takes it.
-                            selection.Range.ParagraphFormat.Alignment = WParagraphAlignment.wdAlignParagraphLeft;
+                            selection.Range.ParagraphFormat.Alignment = WdParagraphAlignment.wdAlignParagraphLeft;
                             selection.InlineShapes.AddPicture(picturePath, false, true);
                         }
                         else

@@ -24,7 +24,6 @@ namespace NetOffice.WordApi.Enums
     public enum WdGoToItem { wdGoToBookmark = -1, wdGoToPage = 1 }
     public enum WdBreakType { wdPageBreak, wdSectionBreakNextPage }
     public enum WdSeekView { wdSeekMainDocument, wdSeekCurrentPageHeader, wdSeekCurrentPageFooter }
-    public enum WdDataSourceMatch { }
 }
 
 namespace NetOffice.WordApi
