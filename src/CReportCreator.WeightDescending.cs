@@ -51,9 +51,9 @@ namespace SmartPublisher
             string quote_str = "";
             // Passed for every optional COM parameter that should take Word's default.
             Object oMissing = System.Reflection.Missing.Value;
-            // wdReadOnly holds -1, which as GoTo's first argument selects bookmarks as the target
-            // kind. Each GoTo below therefore jumps to the bookmark named in its fourth argument.
-            Object wdReadOnly = -1;
+            // As GoTo's first argument oBookmark selects bookmarks as the target kind. Each GoTo
+            // below therefore jumps to the bookmark named in its fourth argument.
+            Object oBookmark = WdGoToItem.wdGoToBookmark;
             // Every page is created from this cleaned template. With pfadXML D:\out\ it is
             // D:\out\dot\doc.dot, and the pages become D:\out\doc1.doc, D:\out\doc2.doc and so on.
             string odot = pfadXML + @"dot\doc.dot";
@@ -154,27 +154,27 @@ namespace SmartPublisher
             }
 
             // DELETE PLACEHOLDER
-            try { winword.Selection.Range.GoTo(wdReadOnly, oMissing, oMissing, "Date").Delete(); }
+            try { winword.Selection.Range.GoTo(oBookmark, oMissing, oMissing, "Date").Delete(); }
             catch { }
             // As with Date above, each bookmark is deleted in its own try. A template lacking some
             // of them still goes on, and Delete clears the text the bookmark covers.
-            try { winword.Selection.Range.GoTo(wdReadOnly, oMissing, oMissing, "Title").Delete(); }
+            try { winword.Selection.Range.GoTo(oBookmark, oMissing, oMissing, "Title").Delete(); }
             catch { }
-            try { winword.Selection.Range.GoTo(wdReadOnly, oMissing, oMissing, "Subtitle").Delete(); }
+            try { winword.Selection.Range.GoTo(oBookmark, oMissing, oMissing, "Subtitle").Delete(); }
             catch { }
-            try { winword.Selection.Range.GoTo(wdReadOnly, oMissing, oMissing, "Image1").Delete(); }
+            try { winword.Selection.Range.GoTo(oBookmark, oMissing, oMissing, "Image1").Delete(); }
             catch { }
-            try { winword.Selection.Range.GoTo(wdReadOnly, oMissing, oMissing, "Image2").Delete(); }
+            try { winword.Selection.Range.GoTo(oBookmark, oMissing, oMissing, "Image2").Delete(); }
             catch { }
-            try { winword.Selection.Range.GoTo(wdReadOnly, oMissing, oMissing, "ContentTable").Delete(); }
+            try { winword.Selection.Range.GoTo(oBookmark, oMissing, oMissing, "ContentTable").Delete(); }
             catch { }
-            try { winword.Selection.Range.GoTo(wdReadOnly, oMissing, oMissing, "DocumentList").Delete(); }
+            try { winword.Selection.Range.GoTo(oBookmark, oMissing, oMissing, "DocumentList").Delete(); }
             catch { }
-            try { winword.Selection.Range.GoTo(wdReadOnly, oMissing, oMissing, "Documents").Delete(); }
+            try { winword.Selection.Range.GoTo(oBookmark, oMissing, oMissing, "Documents").Delete(); }
             catch { }
-            try { winword.Selection.Range.GoTo(wdReadOnly, oMissing, oMissing, "Table").Delete(); }
+            try { winword.Selection.Range.GoTo(oBookmark, oMissing, oMissing, "Table").Delete(); }
             catch { }
-            try { winword.Selection.Range.GoTo(wdReadOnly, oMissing, oMissing, "Codings").Delete(); }
+            try { winword.Selection.Range.GoTo(oBookmark, oMissing, oMissing, "Codings").Delete(); }
             catch { }
 
             oStreamFile.WriteLine("deleting template ranges ok");
@@ -188,7 +188,7 @@ namespace SmartPublisher
             // that still carries the template's styles.
             for (int i = 0; i < totalpage; i++)
             {
-                winword.Selection.Range.GoTo(wdReadOnly, oMissing, oMissing, "\\Page").Delete();
+                winword.Selection.Range.GoTo(oBookmark, oMissing, oMissing, "\\Page").Delete();
             }
 
             // SAVE further on as ODOT

@@ -30,9 +30,9 @@ namespace SmartPublisher
             string Quote = "";
             //--- Parameters for Copy To
             object Missing = System.Reflection.Missing.Value;
-            // -1 is wdGoToBookmark, so every GoTo below jumps to the bookmark named in its fourth
+            // wdGoToBookmark makes every GoTo below jump to the bookmark named in its fourth
             // argument.
-            object What = -1;
+            object What = WdGoToItem.wdGoToBookmark;
             string defaultTemplate = pfadXML + "dot\\doc.dot";
             // Passed as the AddToRecentFiles argument of SaveAs, so neither the template copy nor
             // the chapters appear in Word's recent-file list.

@@ -484,10 +484,10 @@ namespace SmartPublisher
 
 
                 object oMissing = System.Reflection.Missing.Value;
-                // -1 passed as the GoTo "what" argument, together with a name, jumps to the
-                // bookmark of that name in the template. Each bookmark jump is in its own try, so
+                // wdGoToBookmark passed as the GoTo "what" argument, together with a name, jumps to
+                // the bookmark of that name in the template. Each bookmark jump is in its own try, so
                 // a template without that bookmark skips only that part.
-                object oDocPart = -1;
+                object oDocPart = WdGoToItem.wdGoToBookmark;
                 string sDate = DateTime.Now.ToShortDateString();
                 
                 oStreamFile.WriteLine("Create title page");
@@ -767,7 +767,7 @@ namespace SmartPublisher
             int NewRows = 2;
 
             object oMissing = System.Reflection.Missing.Value;
-            object oDocPart = -1;
+            object oDocPart = WdGoToItem.wdGoToBookmark;
 
             XmlNode nNode = xmlDoc.SelectSingleNode("/MAXQDA/DOCUMENTS");
             if (nNode == null)

@@ -20,7 +20,6 @@ namespace NetOffice.WordApi.Enums
     public enum WdSaveFormat { wdFormatDocument, wdFormatDocument97, wdFormatDocumentDefault }
     public enum WdParagraphAlignment { wdAlignParagraphLeft, wdAlignParagraphCenter, wdAlignParagraphRight }
     public enum WdStatistic { wdStatisticPages }
-    // The program also passes a plain -1 for a bookmark.
     public enum WdGoToItem { wdGoToBookmark = -1, wdGoToPage = 1 }
     public enum WdBreakType { wdPageBreak, wdSectionBreakNextPage }
     public enum WdSeekView { wdSeekMainDocument, wdSeekCurrentPageHeader, wdSeekCurrentPageFooter }
