@@ -366,19 +366,19 @@ namespace SmartPublisher
                     // Children are visited in document order. Codings and sub-codes appear on the
                     // page in the order the export lists them, with a code's codings placed where
                     // its CODINGS element sits.
-                    foreach (XmlNode z in node.ChildNodes)
+                    foreach (XmlNode child1 in node.ChildNodes)
                     {
                         //INSERT CODINGS
                         List<CodingSort> CSortC = new List<CodingSort>();
 
                         // Only CODINGS and CODE children are acted on; any other child name is
                         // passed over.
-                        if (z.Name == "CODINGS")
+                        if (child1.Name == "CODINGS")
                         {
                             // Running number of the entries under this code, typed as "1.", "2."
                             // and so on. It starts at 1 for every CODINGS element.
-                            int t2 = 1;
-                            foreach (XmlNode a in z.ChildNodes)
+                            int number1 = 1;
+                            foreach (XmlNode a in child1.ChildNodes)
                             {
                                 // The sort works on copies of each coding's id and weight strings.
                                 // The codings are typed later from the XML nodes found by id, not
@@ -390,10 +390,10 @@ namespace SmartPublisher
                                 CSortC.Add(C1);
                             }
 
-                            bool aenderung;
+                            bool sorted;
                             CodingSort hilf;
 
-                            // Bubble sort ascending by weight. aenderung means "no swap in this
+                            // Bubble sort ascending by weight. sorted means "no swap in this
                             // pass", so the loop ends after the first pass that swaps nothing. For
                             // weights 3, 1, 2 the first pass gives 1, 3, 2 and then 1, 2, 3, and
                             // the second pass swaps nothing and ends the loop. Swaps happen only
@@ -404,7 +404,7 @@ namespace SmartPublisher
                             // the catch around the page loop then ends the run.
                             do
                             {
-                                aenderung = true;
+                                sorted = true;
                                 // Count - 1 as the bound keeps i1 + 1 inside the list. With zero
                                 // or one coding the pass does nothing and the loop ends at once.
                                 for (int i1 = 0; i1 < CSortC.Count - 1; i1++)
@@ -414,10 +414,10 @@ namespace SmartPublisher
                                         hilf = CSortC[i1];
                                         CSortC[i1] = CSortC[i1 + 1];
                                         CSortC[i1 + 1] = hilf;
-                                        aenderung = false;
+                                        sorted = false;
                                     }
                                 }
-                            } while (aenderung == false);
+                            } while (sorted == false);
 
                             // For each sorted entry the whole CODINGS list is scanned for the node
                             // with that id, which yields the XML nodes in weight order. The work
@@ -426,7 +426,7 @@ namespace SmartPublisher
                             // nodes, so each of them is typed twice.
                             for (int i1 = 0; i1 < CSortC.Count; i1++)
                             {
-                                foreach (XmlNode a in z.ChildNodes)
+                                foreach (XmlNode a in child1.ChildNodes)
                                 {
                                     // The ids are compared as plain strings, so "7" and "07" do
                                     // not match.
@@ -480,7 +480,7 @@ namespace SmartPublisher
                                                 wordApp.Selection.Range.Style = "MQ_Numbering";
                                                 // The number is followed by a period and three
                                                 // spaces, as in "2.   ".
-                                                wordApp.Selection.TypeText(t2 + ".   ");
+                                                wordApp.Selection.TypeText(number1 + ".   ");
                                                 wordApp.Selection.TypeParagraph();
 
                                                 wordApp.Selection.Range.Style = "MQ_Standard";
@@ -553,7 +553,7 @@ namespace SmartPublisher
                                                 if (File.Exists(pointer))
                                                 {
                                                     wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                    wordApp.Selection.TypeText(t2 + ".   ");
+                                                    wordApp.Selection.TypeText(number1 + ".   ");
                                                     wordApp.Selection.TypeParagraph();
 
                                                     wordApp.Selection.Range.Style = "MQ_Standard";
@@ -587,7 +587,7 @@ namespace SmartPublisher
                                             if (a.Attributes["type"].Value == "3") // Art
                                             {
                                                 wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                wordApp.Selection.TypeText(t2 + ".   ");
+                                                wordApp.Selection.TypeText(number1 + ".   ");
                                                 wordApp.Selection.TypeParagraph();
 
                                                 wordApp.Selection.Range.Style = "MQ_Standard";
@@ -621,25 +621,25 @@ namespace SmartPublisher
                                             // it. Numbers therefore follow the sorted order of
                                             // in-range codings, and codings outside the range take
                                             // no number.
-                                            t2++;
+                                            number1++;
                                         }
                                     }
                                 }
                             }
-                            t2 = 1;
+                            number1 = 1;
                         }
 
                         // A CODE child is a sub-code. It becomes an MQ_Header2 heading and its own
                         // children are handled below in the same way, one nesting step per heading
                         // level down to MQ_Header9.
-                        if (z.Name == "CODE") // It's a Code
+                        if (child1.Name == "CODE") // It's a Code
                         {
                             //Emoticons
-                            if (System.Convert.ToInt32(z.Attributes["id"].Value) > 900000000) //Emotion
+                            if (System.Convert.ToInt32(child1.Attributes["id"].Value) > 900000000) //Emotion
                             {
                                 // Same icon rule as the top level, placed in a level-2 heading.
                                 wordApp.Selection.Range.Style = "MQ_Header2";
-                                string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + z.Attributes["id"].Value + ".png";
+                                string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + child1.Attributes["id"].Value + ".png";
 
                                 if (File.Exists(pointer))
                                 {
@@ -650,12 +650,12 @@ namespace SmartPublisher
                             }
                             //Title
                             wordApp.Selection.Range.Style = "MQ_Header2";
-                            wordApp.Selection.TypeText(z.Attributes["name"].Value);
+                            wordApp.Selection.TypeText(child1.Attributes["name"].Value);
                             wordApp.Selection.TypeParagraph();
 
-                            // Children of a level-2 code: its CODINGS are numbered with t2a and
+                            // Children of a level-2 code: its CODINGS are numbered with number2 and
                             // its sub-codes become level-3 headings.
-                            foreach (XmlNode t1 in z.ChildNodes)
+                            foreach (XmlNode child2 in child1.ChildNodes)
                             {
                                 // Lets the form handle pending messages so the window repaints and
                                 // the progress bar is drawn during the long run. Any input handled
@@ -666,12 +666,12 @@ namespace SmartPublisher
                                 //INSERT CODINGS
                                 List<CodingSort> CSortC2 = new List<CodingSort>();
 
-                                if (t1.Name == "CODINGS")
+                                if (child2.Name == "CODINGS")
                                 {
-                                    // Each nesting level has its own counter, from t2 through t2a
-                                    // to t2h, so numbering restarts at 1 under every code.
-                                    int t2a = 1;
-                                    foreach (XmlNode a in t1.ChildNodes)
+                                    // Each nesting level has its own counter, from number1 through
+                                    // number2 to number9, so numbering restarts at 1 under every code.
+                                    int number2 = 1;
+                                    foreach (XmlNode a in child2.ChildNodes)
                                     {
                                         CodingSort C1 = new CodingSort();
                                         C1.id = a.Attributes["id"].Value;
@@ -679,7 +679,7 @@ namespace SmartPublisher
                                         CSortC2.Add(C1);
                                     }
 
-                                    bool aenderung;
+                                    bool sorted;
                                     CodingSort hilf;
 
                                     // Same ascending sort as at the top level. Equal weights keep
@@ -687,7 +687,7 @@ namespace SmartPublisher
                                     // the run.
                                     do
                                     {
-                                        aenderung = true;
+                                        sorted = true;
                                         for (int i1 = 0; i1 < CSortC2.Count - 1; i1++)
                                         {
                                             if (System.Convert.ToInt32(CSortC2[i1].score) > System.Convert.ToInt32(CSortC2[i1 + 1].score))
@@ -695,14 +695,14 @@ namespace SmartPublisher
                                                 hilf = CSortC2[i1];
                                                 CSortC2[i1] = CSortC2[i1 + 1];
                                                 CSortC2[i1 + 1] = hilf;
-                                                aenderung = false;
+                                                sorted = false;
                                             }
                                         }
-                                    } while (aenderung == false);
+                                    } while (sorted == false);
 
                                     for (int i1 = 0; i1 < CSortC2.Count; i1++)
                                     {
-                                        foreach (XmlNode a in t1.ChildNodes)
+                                        foreach (XmlNode a in child2.ChildNodes)
                                         {
                                             if (CSortC2[i1].id == a.Attributes["id"].Value)
                                             {
@@ -731,7 +731,7 @@ namespace SmartPublisher
                                                     if (a.Attributes["type"].Value == "1") // Text
                                                     {
                                                         wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                        wordApp.Selection.TypeText(t2a + ".   ");
+                                                        wordApp.Selection.TypeText(number2 + ".   ");
                                                         wordApp.Selection.TypeParagraph();
 
                                                         wordApp.Selection.Range.Style = "MQ_Standard";
@@ -769,7 +769,7 @@ namespace SmartPublisher
                                                         if (File.Exists(pointer))
                                                         {
                                                             wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                            wordApp.Selection.TypeText(t2a + ".   ");
+                                                            wordApp.Selection.TypeText(number2 + ".   ");
                                                             wordApp.Selection.TypeParagraph();
 
                                                             wordApp.Selection.Range.Style = "MQ_Standard";
@@ -798,7 +798,7 @@ namespace SmartPublisher
                                                     if (a.Attributes["type"].Value == "3") // Art
                                                     {
                                                         wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                        wordApp.Selection.TypeText(t2a + ".   ");
+                                                        wordApp.Selection.TypeText(number2 + ".   ");
                                                         wordApp.Selection.TypeParagraph();
 
                                                         wordApp.Selection.Range.Style = "MQ_Standard";
@@ -825,23 +825,23 @@ namespace SmartPublisher
                                                         Progressbar.Value += 1;
                                                     }
 
-                                                    t2a++;
+                                                    number2++;
                                                 }
                                             }
                                         }
                                     }
-                                    t2a = 1;
+                                    number2 = 1;
                                 }
 
-                                if (t1.Name == "CODE")
+                                if (child2.Name == "CODE")
                                 {
                                     //Emoticons
-                                    if (System.Convert.ToInt32(t1.Attributes["id"].Value) > 900000000) //Emotion
+                                    if (System.Convert.ToInt32(child2.Attributes["id"].Value) > 900000000) //Emotion
                                     {
                                         // Level-3 heading for a code nested two deep. Its codings
-                                        // are numbered with t2b.
+                                        // are numbered with number3.
                                         wordApp.Selection.Range.Style = "MQ_Header3";
-                                        string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + t1.Attributes["id"].Value + ".png";
+                                        string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + child2.Attributes["id"].Value + ".png";
 
                                         if (File.Exists(pointer))
                                         {
@@ -852,22 +852,22 @@ namespace SmartPublisher
                                     }
                                     //Title
                                     wordApp.Selection.Range.Style = "MQ_Header3";
-                                    wordApp.Selection.TypeText(t1.Attributes["name"].Value);
+                                    wordApp.Selection.TypeText(child2.Attributes["name"].Value);
                                     wordApp.Selection.TypeParagraph();
 
                                     // Children of a level-3 code: its CODINGS and its level-4
                                     // sub-codes.
-                                    foreach (XmlNode t1a in t1.ChildNodes)
+                                    foreach (XmlNode child3 in child2.ChildNodes)
                                     {
                                         System.Windows.Forms.Application.DoEvents();
 
                                         //INSERT CODINGS
                                         List<CodingSort> CSortC3 = new List<CodingSort>();
 
-                                        if (t1a.Name == "CODINGS")
+                                        if (child3.Name == "CODINGS")
                                         {
-                                            int t2b = 1;
-                                            foreach (XmlNode a in t1a.ChildNodes)
+                                            int number3 = 1;
+                                            foreach (XmlNode a in child3.ChildNodes)
                                             {
                                                 CodingSort C1 = new CodingSort();
                                                 C1.id = a.Attributes["id"].Value;
@@ -875,14 +875,14 @@ namespace SmartPublisher
                                                 CSortC3.Add(C1);
                                             }
 
-                                            bool aenderung;
+                                            bool sorted;
                                             CodingSort hilf;
 
                                             // Same sort as the levels above, applied to this
                                             // code's codings only.
                                             do
                                             {
-                                                aenderung = true;
+                                                sorted = true;
                                                 for (int i1 = 0; i1 < CSortC3.Count - 1; i1++)
                                                 {
                                                     if (System.Convert.ToInt32(CSortC3[i1].score) > System.Convert.ToInt32(CSortC3[i1 + 1].score))
@@ -890,14 +890,14 @@ namespace SmartPublisher
                                                         hilf = CSortC3[i1];
                                                         CSortC3[i1] = CSortC3[i1 + 1];
                                                         CSortC3[i1 + 1] = hilf;
-                                                        aenderung = false;
+                                                        sorted = false;
                                                     }
                                                 }
-                                            } while (aenderung == false);
+                                            } while (sorted == false);
 
                                             for (int i1 = 0; i1 < CSortC3.Count; i1++)
                                             {
-                                                foreach (XmlNode a in t1a.ChildNodes)
+                                                foreach (XmlNode a in child3.ChildNodes)
                                                 {
                                                     if (CSortC3[i1].id == a.Attributes["id"].Value)
                                                     {
@@ -925,7 +925,7 @@ namespace SmartPublisher
                                                             if (a.Attributes["type"].Value == "1") // Text
                                                             {
                                                                 wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                wordApp.Selection.TypeText(t2b + ".   ");
+                                                                wordApp.Selection.TypeText(number3 + ".   ");
                                                                 wordApp.Selection.TypeParagraph();
 
                                                                 wordApp.Selection.Range.Style = "MQ_Standard";
@@ -962,7 +962,7 @@ namespace SmartPublisher
                                                                 if (File.Exists(pointer))
                                                                 {
                                                                     wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                    wordApp.Selection.TypeText(t2b + ".   ");
+                                                                    wordApp.Selection.TypeText(number3 + ".   ");
                                                                     wordApp.Selection.TypeParagraph();
 
                                                                     wordApp.Selection.Range.Style = "MQ_Standard";
@@ -991,7 +991,7 @@ namespace SmartPublisher
                                                             if (a.Attributes["type"].Value == "3") // Art
                                                             {
                                                                 wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                wordApp.Selection.TypeText(t2b + ".   ");
+                                                                wordApp.Selection.TypeText(number3 + ".   ");
                                                                 wordApp.Selection.TypeParagraph();
 
                                                                 wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1015,23 +1015,23 @@ namespace SmartPublisher
                                                                 Progressbar.Value += 1;
                                                             }
 
-                                                            t2b++;
+                                                            number3++;
                                                         }
                                                     }
                                                 }
                                             }
-                                            t2b = 1;
+                                            number3 = 1;
                                         }
 
-                                        if (t1a.Name == "CODE")
+                                        if (child3.Name == "CODE")
                                         {
                                             //Emoticons
-                                            if (System.Convert.ToInt32(t1a.Attributes["id"].Value) > 900000000) //Emotion
+                                            if (System.Convert.ToInt32(child3.Attributes["id"].Value) > 900000000) //Emotion
                                             {
                                                 // Level-4 heading. Codings directly under this code
-                                                // are numbered with t2c.
+                                                // are numbered with number4.
                                                 wordApp.Selection.Range.Style = "MQ_Header4";
-                                                string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + t1a.Attributes["id"].Value + ".png";
+                                                string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + child3.Attributes["id"].Value + ".png";
 
                                                 if (File.Exists(pointer))
                                                 {
@@ -1042,22 +1042,22 @@ namespace SmartPublisher
                                             }
                                             //Title
                                             wordApp.Selection.Range.Style = "MQ_Header4";
-                                            wordApp.Selection.TypeText(t1a.Attributes["name"].Value);
+                                            wordApp.Selection.TypeText(child3.Attributes["name"].Value);
                                             wordApp.Selection.TypeParagraph();
 
                                             // Children of a level-4 code: its CODINGS and its
                                             // level-5 sub-codes.
-                                            foreach (XmlNode t1b in t1a.ChildNodes)
+                                            foreach (XmlNode child4 in child3.ChildNodes)
                                             {
                                                 System.Windows.Forms.Application.DoEvents();
 
                                                 //INSERT CODINGS
                                                 List<CodingSort> CSortC4 = new List<CodingSort>();
 
-                                                if (t1b.Name == "CODINGS")
+                                                if (child4.Name == "CODINGS")
                                                 {
-                                                    int t2c = 1;
-                                                    foreach (XmlNode a in t1b.ChildNodes)
+                                                    int number4 = 1;
+                                                    foreach (XmlNode a in child4.ChildNodes)
                                                     {
                                                         CodingSort C1 = new CodingSort();
                                                         C1.id = a.Attributes["id"].Value;
@@ -1065,12 +1065,12 @@ namespace SmartPublisher
                                                         CSortC4.Add(C1);
                                                     }
 
-                                                    bool aenderung;
+                                                    bool sorted;
                                                     CodingSort hilf;
 
                                                     do
                                                     {
-                                                        aenderung = true;
+                                                        sorted = true;
                                                         for (int i1 = 0; i1 < CSortC4.Count - 1; i1++)
                                                         {
                                                             if (System.Convert.ToInt32(CSortC4[i1].score) > System.Convert.ToInt32(CSortC4[i1 + 1].score))
@@ -1078,14 +1078,14 @@ namespace SmartPublisher
                                                                 hilf = CSortC4[i1];
                                                                 CSortC4[i1] = CSortC4[i1 + 1];
                                                                 CSortC4[i1 + 1] = hilf;
-                                                                aenderung = false;
+                                                                sorted = false;
                                                             }
                                                         }
-                                                    } while (aenderung == false);
+                                                    } while (sorted == false);
 
                                                     for (int i1 = 0; i1 < CSortC4.Count; i1++)
                                                     {
-                                                        foreach (XmlNode a in t1b.ChildNodes)
+                                                        foreach (XmlNode a in child4.ChildNodes)
                                                         {
                                                             if (CSortC4[i1].id == a.Attributes["id"].Value)
                                                             {
@@ -1113,7 +1113,7 @@ namespace SmartPublisher
                                                                     if (a.Attributes["type"].Value == "1") // Text
                                                                     {
                                                                         wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                        wordApp.Selection.TypeText(t2c + ".   ");
+                                                                        wordApp.Selection.TypeText(number4 + ".   ");
                                                                         wordApp.Selection.TypeParagraph();
 
                                                                         wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1149,7 +1149,7 @@ namespace SmartPublisher
                                                                         if (File.Exists(pointer))
                                                                         {
                                                                             wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                            wordApp.Selection.TypeText(t2c + ".   ");
+                                                                            wordApp.Selection.TypeText(number4 + ".   ");
                                                                             wordApp.Selection.TypeParagraph();
 
                                                                             wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1178,7 +1178,7 @@ namespace SmartPublisher
                                                                     if (a.Attributes["type"].Value == "3") // Art
                                                                     {
                                                                         wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                        wordApp.Selection.TypeText(t2c + ".   ");
+                                                                        wordApp.Selection.TypeText(number4 + ".   ");
                                                                         wordApp.Selection.TypeParagraph();
 
                                                                         wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1203,23 +1203,23 @@ namespace SmartPublisher
                                                                         Progressbar.Value += 1;
                                                                     }
 
-                                                                    t2c++;
+                                                                    number4++;
                                                                 }
                                                             }
                                                         }
                                                     }
-                                                    t2c = 1;
+                                                    number4 = 1;
                                                 }
 
-                                                if (t1b.Name == "CODE")
+                                                if (child4.Name == "CODE")
                                                 {
                                                     //Emoticons
-                                                    if (System.Convert.ToInt32(t1b.Attributes["id"].Value) > 900000000) //Emotion
+                                                    if (System.Convert.ToInt32(child4.Attributes["id"].Value) > 900000000) //Emotion
                                                     {
                                                         // Level-5 heading. Codings directly under this code
-                                                        // are numbered with t2d.
+                                                        // are numbered with number5.
                                                         wordApp.Selection.Range.Style = "MQ_Header5";
-                                                        string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + t1b.Attributes["id"].Value + ".png";
+                                                        string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + child4.Attributes["id"].Value + ".png";
 
                                                         if (File.Exists(pointer))
                                                         {
@@ -1230,22 +1230,22 @@ namespace SmartPublisher
                                                     }
                                                     //Title
                                                     wordApp.Selection.Range.Style = "MQ_Header5";
-                                                    wordApp.Selection.TypeText(t1b.Attributes["name"].Value);
+                                                    wordApp.Selection.TypeText(child4.Attributes["name"].Value);
                                                     wordApp.Selection.TypeParagraph();
 
                                                     // Children of a level-5 code: its CODINGS and its
                                                     // level-6 sub-codes.
-                                                    foreach (XmlNode t1c in t1b.ChildNodes)
+                                                    foreach (XmlNode child5 in child4.ChildNodes)
                                                     {
                                                         System.Windows.Forms.Application.DoEvents();
 
                                                         //INSERT CODINGS
                                                         List<CodingSort> CSortC5 = new List<CodingSort>();
 
-                                                        if (t1c.Name == "CODINGS")
+                                                        if (child5.Name == "CODINGS")
                                                         {
-                                                            int t2d = 1;
-                                                            foreach (XmlNode a in t1c.ChildNodes)
+                                                            int number5 = 1;
+                                                            foreach (XmlNode a in child5.ChildNodes)
                                                             {
                                                                 CodingSort C1 = new CodingSort();
                                                                 C1.id = a.Attributes["id"].Value;
@@ -1253,12 +1253,12 @@ namespace SmartPublisher
                                                                 CSortC5.Add(C1);
                                                             }
 
-                                                            bool aenderung;
+                                                            bool sorted;
                                                             CodingSort hilf;
 
                                                             do
                                                             {
-                                                                aenderung = true;
+                                                                sorted = true;
                                                                 for (int i1 = 0; i1 < CSortC5.Count - 1; i1++)
                                                                 {
                                                                     if (System.Convert.ToInt32(CSortC5[i1].score) > System.Convert.ToInt32(CSortC5[i1 + 1].score))
@@ -1266,14 +1266,14 @@ namespace SmartPublisher
                                                                         hilf = CSortC5[i1];
                                                                         CSortC5[i1] = CSortC5[i1 + 1];
                                                                         CSortC5[i1 + 1] = hilf;
-                                                                        aenderung = false;
+                                                                        sorted = false;
                                                                     }
                                                                 }
-                                                            } while (aenderung == false);
+                                                            } while (sorted == false);
 
                                                             for (int i1 = 0; i1 < CSortC5.Count; i1++)
                                                             {
-                                                                foreach (XmlNode a in t1c.ChildNodes)
+                                                                foreach (XmlNode a in child5.ChildNodes)
                                                                 {
                                                                     if (CSortC5[i1].id == a.Attributes["id"].Value)
                                                                     {
@@ -1301,7 +1301,7 @@ namespace SmartPublisher
                                                                             if (a.Attributes["type"].Value == "1") // Text
                                                                             {
                                                                                 wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                wordApp.Selection.TypeText(t2d + ".   ");
+                                                                                wordApp.Selection.TypeText(number5 + ".   ");
                                                                                 wordApp.Selection.TypeParagraph();
 
                                                                                 wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1337,7 +1337,7 @@ namespace SmartPublisher
                                                                                 if (File.Exists(pointer))
                                                                                 {
                                                                                     wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                    wordApp.Selection.TypeText(t2d + ".   ");
+                                                                                    wordApp.Selection.TypeText(number5 + ".   ");
                                                                                     wordApp.Selection.TypeParagraph();
 
                                                                                     wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1366,7 +1366,7 @@ namespace SmartPublisher
                                                                             if (a.Attributes["type"].Value == "3") // Art
                                                                             {
                                                                                 wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                wordApp.Selection.TypeText(t2d + ".   ");
+                                                                                wordApp.Selection.TypeText(number5 + ".   ");
                                                                                 wordApp.Selection.TypeParagraph();
 
                                                                                 wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1390,23 +1390,23 @@ namespace SmartPublisher
                                                                                 Progressbar.Value += 1;
                                                                             }
 
-                                                                            t2d++;
+                                                                            number5++;
                                                                         }
                                                                     }
                                                                 }
                                                             }
-                                                            t2d = 1;
+                                                            number5 = 1;
                                                         }
 
-                                                        if (t1c.Name == "CODE")
+                                                        if (child5.Name == "CODE")
                                                         {
                                                             //Emoticons
-                                                            if (System.Convert.ToInt32(t1c.Attributes["id"].Value) > 900000000) //Emotion
+                                                            if (System.Convert.ToInt32(child5.Attributes["id"].Value) > 900000000) //Emotion
                                                             {
                                                                 // Level-6 heading. Codings directly under this code
-                                                                // are numbered with t2e.
+                                                                // are numbered with number6.
                                                                 wordApp.Selection.Range.Style = "MQ_Header6";
-                                                                string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + t1c.Attributes["id"].Value + ".png";
+                                                                string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + child5.Attributes["id"].Value + ".png";
 
                                                                 if (File.Exists(pointer))
                                                                 {
@@ -1417,22 +1417,22 @@ namespace SmartPublisher
                                                             }
                                                             //Title
                                                             wordApp.Selection.Range.Style = "MQ_Header6";
-                                                            wordApp.Selection.TypeText(t1c.Attributes["name"].Value);
+                                                            wordApp.Selection.TypeText(child5.Attributes["name"].Value);
                                                             wordApp.Selection.TypeParagraph();
 
                                                             // Children of a level-6 code: its CODINGS and its
                                                             // level-7 sub-codes.
-                                                            foreach (XmlNode t1d in t1c.ChildNodes)
+                                                            foreach (XmlNode child6 in child5.ChildNodes)
                                                             {
                                                                 System.Windows.Forms.Application.DoEvents();
 
                                                                 //INSERT CODINGS
                                                                 List<CodingSort> CSortC6 = new List<CodingSort>();
 
-                                                                if (t1d.Name == "CODINGS")
+                                                                if (child6.Name == "CODINGS")
                                                                 {
-                                                                    int t2e = 1;
-                                                                    foreach (XmlNode a in t1d.ChildNodes)
+                                                                    int number6 = 1;
+                                                                    foreach (XmlNode a in child6.ChildNodes)
                                                                     {
                                                                         CodingSort C1 = new CodingSort();
                                                                         C1.id = a.Attributes["id"].Value;
@@ -1440,12 +1440,12 @@ namespace SmartPublisher
                                                                         CSortC6.Add(C1);
                                                                     }
 
-                                                                    bool aenderung;
+                                                                    bool sorted;
                                                                     CodingSort hilf;
 
                                                                     do
                                                                     {
-                                                                        aenderung = true;
+                                                                        sorted = true;
                                                                         for (int i1 = 0; i1 < CSortC6.Count - 1; i1++)
                                                                         {
                                                                             if (System.Convert.ToInt32(CSortC6[i1].score) > System.Convert.ToInt32(CSortC6[i1 + 1].score))
@@ -1453,14 +1453,14 @@ namespace SmartPublisher
                                                                                 hilf = CSortC6[i1];
                                                                                 CSortC6[i1] = CSortC6[i1 + 1];
                                                                                 CSortC6[i1 + 1] = hilf;
-                                                                                aenderung = false;
+                                                                                sorted = false;
                                                                             }
                                                                         }
-                                                                    } while (aenderung == false);
+                                                                    } while (sorted == false);
 
                                                                     for (int i1 = 0; i1 < CSortC6.Count; i1++)
                                                                     {
-                                                                        foreach (XmlNode a in t1d.ChildNodes)
+                                                                        foreach (XmlNode a in child6.ChildNodes)
                                                                         {
                                                                             if (CSortC6[i1].id == a.Attributes["id"].Value)
                                                                             {
@@ -1488,7 +1488,7 @@ namespace SmartPublisher
                                                                                     if (a.Attributes["type"].Value == "1") // Text
                                                                                     {
                                                                                         wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                        wordApp.Selection.TypeText(t2e + ".   ");
+                                                                                        wordApp.Selection.TypeText(number6 + ".   ");
                                                                                         wordApp.Selection.TypeParagraph();
 
                                                                                         wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1524,7 +1524,7 @@ namespace SmartPublisher
                                                                                         if (File.Exists(pointer))
                                                                                         {
                                                                                             wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                            wordApp.Selection.TypeText(t2e + ".   ");
+                                                                                            wordApp.Selection.TypeText(number6 + ".   ");
                                                                                             wordApp.Selection.TypeParagraph();
 
                                                                                             wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1553,7 +1553,7 @@ namespace SmartPublisher
                                                                                     if (a.Attributes["type"].Value == "3") // Art
                                                                                     {
                                                                                         wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                        wordApp.Selection.TypeText(t2e + ".   ");
+                                                                                        wordApp.Selection.TypeText(number6 + ".   ");
                                                                                         wordApp.Selection.TypeParagraph();
 
                                                                                         wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1578,23 +1578,23 @@ namespace SmartPublisher
                                                                                         Progressbar.Value += 1;
                                                                                     }
 
-                                                                                    t2e++;
+                                                                                    number6++;
                                                                                 }
                                                                             }
                                                                         }
                                                                     }
-                                                                    t2e = 1;
+                                                                    number6 = 1;
                                                                 }
 
-                                                                if (t1d.Name == "CODE")
+                                                                if (child6.Name == "CODE")
                                                                 {
                                                                     //Emoticons
-                                                                    if (System.Convert.ToInt32(t1d.Attributes["id"].Value) > 900000000) //Emotion
+                                                                    if (System.Convert.ToInt32(child6.Attributes["id"].Value) > 900000000) //Emotion
                                                                     {
                                                                         // Level-7 heading. Codings directly under this code
-                                                                        // are numbered with t2f.
+                                                                        // are numbered with number7.
                                                                         wordApp.Selection.Range.Style = "MQ_Header7";
-                                                                        string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + t1d.Attributes["id"].Value + ".png";
+                                                                        string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + child6.Attributes["id"].Value + ".png";
 
                                                                         if (File.Exists(pointer))
                                                                         {
@@ -1605,22 +1605,22 @@ namespace SmartPublisher
                                                                     }
                                                                     //Title
                                                                     wordApp.Selection.Range.Style = "MQ_Header7";
-                                                                    wordApp.Selection.TypeText(t1d.Attributes["name"].Value);
+                                                                    wordApp.Selection.TypeText(child6.Attributes["name"].Value);
                                                                     wordApp.Selection.TypeParagraph();
 
                                                                     // Children of a level-7 code: its CODINGS and its
                                                                     // level-8 sub-codes.
-                                                                    foreach (XmlNode t1e in t1d.ChildNodes)
+                                                                    foreach (XmlNode child7 in child6.ChildNodes)
                                                                     {
                                                                         System.Windows.Forms.Application.DoEvents();
 
                                                                         //INSERT CODINGS
                                                                         List<CodingSort> CSortC7 = new List<CodingSort>();
 
-                                                                        if (t1e.Name == "CODINGS")
+                                                                        if (child7.Name == "CODINGS")
                                                                         {
-                                                                            int t2f = 1;
-                                                                            foreach (XmlNode a in t1e.ChildNodes)
+                                                                            int number7 = 1;
+                                                                            foreach (XmlNode a in child7.ChildNodes)
                                                                             {
                                                                                 CodingSort C1 = new CodingSort();
                                                                                 C1.id = a.Attributes["id"].Value;
@@ -1628,12 +1628,12 @@ namespace SmartPublisher
                                                                                 CSortC7.Add(C1);
                                                                             }
 
-                                                                            bool aenderung;
+                                                                            bool sorted;
                                                                             CodingSort hilf;
 
                                                                             do
                                                                             {
-                                                                                aenderung = true;
+                                                                                sorted = true;
                                                                                 for (int i1 = 0; i1 < CSortC7.Count - 1; i1++)
                                                                                 {
                                                                                     if (System.Convert.ToInt32(CSortC7[i1].score) > System.Convert.ToInt32(CSortC7[i1 + 1].score))
@@ -1641,14 +1641,14 @@ namespace SmartPublisher
                                                                                         hilf = CSortC7[i1];
                                                                                         CSortC7[i1] = CSortC7[i1 + 1];
                                                                                         CSortC7[i1 + 1] = hilf;
-                                                                                        aenderung = false;
+                                                                                        sorted = false;
                                                                                     }
                                                                                 }
-                                                                            } while (aenderung == false);
+                                                                            } while (sorted == false);
 
                                                                             for (int i1 = 0; i1 < CSortC7.Count; i1++)
                                                                             {
-                                                                                foreach (XmlNode a in t1e.ChildNodes)
+                                                                                foreach (XmlNode a in child7.ChildNodes)
                                                                                 {
                                                                                     if (CSortC7[i1].id == a.Attributes["id"].Value)
                                                                                     {
@@ -1676,7 +1676,7 @@ namespace SmartPublisher
                                                                                             if (a.Attributes["type"].Value == "1") // Text
                                                                                             {
                                                                                                 wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                                wordApp.Selection.TypeText(t2f + ".   ");
+                                                                                                wordApp.Selection.TypeText(number7 + ".   ");
                                                                                                 wordApp.Selection.TypeParagraph();
 
                                                                                                 wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1712,7 +1712,7 @@ namespace SmartPublisher
                                                                                                 if (File.Exists(pointer))
                                                                                                 {
                                                                                                     wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                                    wordApp.Selection.TypeText(t2f + ".   ");
+                                                                                                    wordApp.Selection.TypeText(number7 + ".   ");
                                                                                                     wordApp.Selection.TypeParagraph();
 
                                                                                                     wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1741,7 +1741,7 @@ namespace SmartPublisher
                                                                                             if (a.Attributes["type"].Value == "3") // Art
                                                                                             {
                                                                                                 wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                                wordApp.Selection.TypeText(t2f + ".   ");
+                                                                                                wordApp.Selection.TypeText(number7 + ".   ");
                                                                                                 wordApp.Selection.TypeParagraph();
 
                                                                                                 wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1766,23 +1766,23 @@ namespace SmartPublisher
                                                                                                 Progressbar.Value += 1;
                                                                                             }
 
-                                                                                            t2f++;
+                                                                                            number7++;
                                                                                         }
                                                                                     }
                                                                                 }
                                                                             }
-                                                                            t2f = 1;
+                                                                            number7 = 1;
                                                                         }
 
-                                                                        if (t1e.Name == "CODE")
+                                                                        if (child7.Name == "CODE")
                                                                         {
                                                                             //Emoticons
-                                                                            if (System.Convert.ToInt32(t1e.Attributes["id"].Value) > 900000000) //Emotion
+                                                                            if (System.Convert.ToInt32(child7.Attributes["id"].Value) > 900000000) //Emotion
                                                                             {
                                                                                 // Level-8 heading. Codings directly under this code
-                                                                                // are numbered with t2g.
+                                                                                // are numbered with number8.
                                                                                 wordApp.Selection.Range.Style = "MQ_Header8";
-                                                                                string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + t1e.Attributes["id"].Value + ".png";
+                                                                                string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + child7.Attributes["id"].Value + ".png";
 
                                                                                 if (File.Exists(pointer))
                                                                                 {
@@ -1793,22 +1793,22 @@ namespace SmartPublisher
                                                                             }
                                                                             //Title
                                                                             wordApp.Selection.Range.Style = "MQ_Header8";
-                                                                            wordApp.Selection.TypeText(t1e.Attributes["name"].Value);
+                                                                            wordApp.Selection.TypeText(child7.Attributes["name"].Value);
                                                                             wordApp.Selection.TypeParagraph();
 
                                                                             // Children of a level-8 code: its CODINGS and its
                                                                             // level-9 sub-codes.
-                                                                            foreach (XmlNode t1f in t1e.ChildNodes)
+                                                                            foreach (XmlNode child8 in child7.ChildNodes)
                                                                             {
                                                                                 System.Windows.Forms.Application.DoEvents();
 
                                                                                 //INSERT CODINGS
                                                                                 List<CodingSort> CSortC8 = new List<CodingSort>();
 
-                                                                                if (t1f.Name == "CODINGS")
+                                                                                if (child8.Name == "CODINGS")
                                                                                 {
-                                                                                    int t2g = 1;
-                                                                                    foreach (XmlNode a in t1f.ChildNodes)
+                                                                                    int number8 = 1;
+                                                                                    foreach (XmlNode a in child8.ChildNodes)
                                                                                     {
                                                                                         CodingSort C1 = new CodingSort();
                                                                                         C1.id = a.Attributes["id"].Value;
@@ -1816,12 +1816,12 @@ namespace SmartPublisher
                                                                                         CSortC8.Add(C1);
                                                                                     }
 
-                                                                                    bool aenderung;
+                                                                                    bool sorted;
                                                                                     CodingSort hilf;
 
                                                                                     do
                                                                                     {
-                                                                                        aenderung = true;
+                                                                                        sorted = true;
                                                                                         for (int i1 = 0; i1 < CSortC8.Count - 1; i1++)
                                                                                         {
                                                                                             if (System.Convert.ToInt32(CSortC8[i1].score) > System.Convert.ToInt32(CSortC8[i1 + 1].score))
@@ -1829,14 +1829,14 @@ namespace SmartPublisher
                                                                                                 hilf = CSortC8[i1];
                                                                                                 CSortC8[i1] = CSortC8[i1 + 1];
                                                                                                 CSortC8[i1 + 1] = hilf;
-                                                                                                aenderung = false;
+                                                                                                sorted = false;
                                                                                             }
                                                                                         }
-                                                                                    } while (aenderung == false);
+                                                                                    } while (sorted == false);
 
                                                                                     for (int i1 = 0; i1 < CSortC8.Count; i1++)
                                                                                     {
-                                                                                        foreach (XmlNode a in t1f.ChildNodes)
+                                                                                        foreach (XmlNode a in child8.ChildNodes)
                                                                                         {
                                                                                             if (CSortC8[i1].id == a.Attributes["id"].Value)
                                                                                             {
@@ -1864,7 +1864,7 @@ namespace SmartPublisher
                                                                                                     if (a.Attributes["type"].Value == "1") // Text
                                                                                                     {
                                                                                                         wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                                        wordApp.Selection.TypeText(t2g + ".   ");
+                                                                                                        wordApp.Selection.TypeText(number8 + ".   ");
                                                                                                         wordApp.Selection.TypeParagraph();
 
                                                                                                         wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1900,7 +1900,7 @@ namespace SmartPublisher
                                                                                                         if (File.Exists(pointer))
                                                                                                         {
                                                                                                             wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                                            wordApp.Selection.TypeText(t2g + ".   ");
+                                                                                                            wordApp.Selection.TypeText(number8 + ".   ");
                                                                                                             wordApp.Selection.TypeParagraph();
 
                                                                                                             wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1929,7 +1929,7 @@ namespace SmartPublisher
                                                                                                     if (a.Attributes["type"].Value == "3") // Art
                                                                                                     {
                                                                                                         wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                                        wordApp.Selection.TypeText(t2g + ".   ");
+                                                                                                        wordApp.Selection.TypeText(number8 + ".   ");
                                                                                                         wordApp.Selection.TypeParagraph();
 
                                                                                                         wordApp.Selection.Range.Style = "MQ_Standard";
@@ -1954,26 +1954,26 @@ namespace SmartPublisher
                                                                                                         Progressbar.Value += 1;
                                                                                                     }
 
-                                                                                                    t2g++;
+                                                                                                    number8++;
                                                                                                 }
                                                                                             }
                                                                                         }
 
                                                                                         GC.Collect();
                                                                                     }
-                                                                                    t2g = 1;
+                                                                                    number8 = 1;
                                                                                 }
 
-                                                                                if (t1f.Name == "CODE")
+                                                                                if (child8.Name == "CODE")
                                                                                 {
                                                                                     //Emoticons
-                                                                                    if (System.Convert.ToInt32(t1f.Attributes["id"].Value) > 900000000) //Emotion
+                                                                                    if (System.Convert.ToInt32(child8.Attributes["id"].Value) > 900000000) //Emotion
                                                                                     {
                                                                                         // Level-9 heading, the deepest heading style used.
                                                                                         // Codings directly under this code are numbered with
-                                                                                        // t2h.
+                                                                                        // number9.
                                                                                         wordApp.Selection.Range.Style = "MQ_Header9";
-                                                                                        string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + t1f.Attributes["id"].Value + ".png";
+                                                                                        string pointer = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf("\\") + 1))) + "Img\\emocodes\\" + child8.Attributes["id"].Value + ".png";
 
                                                                                         if (File.Exists(pointer))
                                                                                         {
@@ -1984,12 +1984,12 @@ namespace SmartPublisher
                                                                                     }
                                                                                     //Title
                                                                                     wordApp.Selection.Range.Style = "MQ_Header9";
-                                                                                    wordApp.Selection.TypeText(t1f.Attributes["name"].Value);
+                                                                                    wordApp.Selection.TypeText(child8.Attributes["name"].Value);
                                                                                     wordApp.Selection.TypeParagraph();
 
                                                                                     // Children of a level-9 code. Only its CODINGS
                                                                                     // element is typed.
-                                                                                    foreach (XmlNode t1g in t1f.ChildNodes)
+                                                                                    foreach (XmlNode child9 in child8.ChildNodes)
                                                                                     {
                                                                                         System.Windows.Forms.Application.DoEvents();
 
@@ -2000,10 +2000,10 @@ namespace SmartPublisher
                                                                                         // typed. A CODE child here is never tested for, so
                                                                                         // codes nested deeper than nine levels, and all
                                                                                         // their codings, are left out of the page.
-                                                                                        if (t1g.Name == "CODINGS")
+                                                                                        if (child9.Name == "CODINGS")
                                                                                         {
-                                                                                            int t2h = 1;
-                                                                                            foreach (XmlNode a in t1g.ChildNodes)
+                                                                                            int number9 = 1;
+                                                                                            foreach (XmlNode a in child9.ChildNodes)
                                                                                             {
                                                                                                 CodingSort C1 = new CodingSort();
                                                                                                 C1.id = a.Attributes["id"].Value;
@@ -2011,12 +2011,12 @@ namespace SmartPublisher
                                                                                                 CSortC9.Add(C1);
                                                                                             }
 
-                                                                                            bool aenderung;
+                                                                                            bool sorted;
                                                                                             CodingSort hilf;
 
                                                                                             do
                                                                                             {
-                                                                                                aenderung = true;
+                                                                                                sorted = true;
                                                                                                 for (int i1 = 0; i1 < CSortC9.Count - 1; i1++)
                                                                                                 {
                                                                                                     if (System.Convert.ToInt32(CSortC9[i1].score) > System.Convert.ToInt32(CSortC9[i1 + 1].score))
@@ -2024,14 +2024,14 @@ namespace SmartPublisher
                                                                                                         hilf = CSortC9[i1];
                                                                                                         CSortC9[i1] = CSortC9[i1 + 1];
                                                                                                         CSortC9[i1 + 1] = hilf;
-                                                                                                        aenderung = false;
+                                                                                                        sorted = false;
                                                                                                     }
                                                                                                 }
-                                                                                            } while (aenderung == false);
+                                                                                            } while (sorted == false);
 
                                                                                             for (int i1 = 0; i1 < CSortC9.Count; i1++)
                                                                                             {
-                                                                                                foreach (XmlNode a in t1g.ChildNodes)
+                                                                                                foreach (XmlNode a in child9.ChildNodes)
                                                                                                 {
                                                                                                     if (CSortC9[i1].id == a.Attributes["id"].Value)
                                                                                                     {
@@ -2059,7 +2059,7 @@ namespace SmartPublisher
                                                                                                             if (a.Attributes["type"].Value == "1") // Text
                                                                                                             {
                                                                                                                 wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                                                wordApp.Selection.TypeText(t2h + ".   ");
+                                                                                                                wordApp.Selection.TypeText(number9 + ".   ");
                                                                                                                 wordApp.Selection.TypeParagraph();
 
                                                                                                                 wordApp.Selection.Range.Style = "MQ_Standard";
@@ -2095,7 +2095,7 @@ namespace SmartPublisher
                                                                                                                 if (File.Exists(pointer))
                                                                                                                 {
                                                                                                                     wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                                                    wordApp.Selection.TypeText(t2h + ".   ");
+                                                                                                                    wordApp.Selection.TypeText(number9 + ".   ");
                                                                                                                     wordApp.Selection.TypeParagraph();
 
                                                                                                                     wordApp.Selection.Range.Style = "MQ_Standard";
@@ -2124,7 +2124,7 @@ namespace SmartPublisher
                                                                                                             if (a.Attributes["type"].Value == "3") // Art
                                                                                                             {
                                                                                                                 wordApp.Selection.Range.Style = "MQ_Numbering";
-                                                                                                                wordApp.Selection.TypeText(t2h + ".   ");
+                                                                                                                wordApp.Selection.TypeText(number9 + ".   ");
                                                                                                                 wordApp.Selection.TypeParagraph();
 
                                                                                                                 wordApp.Selection.Range.Style = "MQ_Standard";
@@ -2152,14 +2152,14 @@ namespace SmartPublisher
                                                                                                                 Progressbar.Value += 1;
                                                                                                             }
 
-                                                                                                            t2h++;
+                                                                                                            number9++;
                                                                                                         }
                                                                                                     }
                                                                                                 }
 
                                                                                                 GC.Collect();
                                                                                             }
-                                                                                            t2h = 1;
+                                                                                            number9 = 1;
                                                                                         }
                                                                                     }
                                                                                 }

@@ -95,7 +95,7 @@ namespace SmartPublisher
 
             oStreamFile.WriteLine("get Codesytsem-tag");
             // Get CODESYSTEM-tag
-            XmlNode students_node = xmlDoc.SelectSingleNode("/MAXQDA/CODESYSTEM");
+            XmlNode codesystem_node = xmlDoc.SelectSingleNode("/MAXQDA/CODESYSTEM");
             
 
             if (quote)
@@ -243,7 +243,7 @@ namespace SmartPublisher
                 doc.Close();
                 doc = null;
                 // -3 means the export has no /MAXQDA/CODESYSTEM node.
-                if (students_node == null)
+                if (codesystem_node == null)
                 {
                     winword.Quit(WdSaveOptions.wdDoNotSaveChanges);
                     winword.Dispose();
@@ -252,11 +252,11 @@ namespace SmartPublisher
 
                 oStreamFile.WriteLine("get CODESYSTEM -tag");
                 // Get CODESYSTEM-tag
-                students_node = xmlDoc.SelectSingleNode("/MAXQDA/CODESYSTEM");
+                codesystem_node = xmlDoc.SelectSingleNode("/MAXQDA/CODESYSTEM");
 
 
                 // CODINGS
-                foreach (XmlNode subnode in students_node.ChildNodes)
+                foreach (XmlNode subnode in codesystem_node.ChildNodes)
                 {
                     // Each child of CODESYSTEM gets its own new document based on doc.dot. Adding
                     // it makes it active, so every Selection call below writes into it. Each such

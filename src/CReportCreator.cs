@@ -36,7 +36,7 @@ namespace SmartPublisher
             string defaultTemplate = pfadXML + "dot\\doc.dot";
             // Passed as the AddToRecentFiles argument of SaveAs, so neither the template copy nor
             // the chapters appear in Word's recent-file list.
-            object saveLocation = false;
+            object addToRecentFiles = false;
 
             //--- Create Application
             oStreamFile.WriteLine("Create Word Application");
@@ -209,7 +209,7 @@ namespace SmartPublisher
             oStreamFile.WriteLine("saving new template path");
             try
             {
-                Document.SaveAs(pathLocation, Missing, Missing, Missing, saveLocation, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing);
+                Document.SaveAs(pathLocation, Missing, Missing, Missing, addToRecentFiles, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing, Missing);
             }
             catch
             {
@@ -276,7 +276,7 @@ namespace SmartPublisher
 
                 oStreamFile.WriteLine("get CODESYSTEM -tag");
                 CODESYSTEM = xmlDoc.SelectSingleNode("/MAXQDA/CODESYSTEM");
-                foreach (XmlNode VARIABLE in CODESYSTEM.ChildNodes)
+                foreach (XmlNode CODE in CODESYSTEM.ChildNodes)
                 {
                     // This keeps the form and the progress bar responsive during the long Word
                     // automation loop.
@@ -287,13 +287,13 @@ namespace SmartPublisher
                     // Codes with an id above 900000000 get an icon from Img\emocodes in the XML
                     // file's folder, placed before the heading text. A missing icon file only
                     // drops the picture; the space and heading are still written.
-                    if (Convert.ToInt32(VARIABLE.Attributes["id"].Value) > 900000000)
+                    if (Convert.ToInt32(CODE.Attributes["id"].Value) > 900000000)
                     {
                         MyApp.Selection.Range.Style = "MQ_Header1";
                         // This reduces to the folder part of xml, including the trailing
                         // backslash. For C:\p\proj.xml it gives C:\p\Img\emocodes\<id>.png. If xml
                         // has no backslash, the prefix is empty.
-                        string str = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf(@"\") + 1))) + "Img" + "\\" + "emocodes" + "\\" + VARIABLE.Attributes["id"].Value + ".png";
+                        string str = xml.Substring(0, xml.Length - (xml.Length - (xml.LastIndexOf(@"\") + 1))) + "Img" + "\\" + "emocodes" + "\\" + CODE.Attributes["id"].Value + ".png";
                         if (File.Exists(str))
                         {
                             MyApp.Selection.InlineShapes.AddPicture(str, false, true);
@@ -303,17 +303,17 @@ namespace SmartPublisher
 
                     MyApp.Selection.Range.Style = "MQ_Header1";
 
-                    MyApp.Selection.TypeText(VARIABLE.Attributes["name"].Value);
+                    MyApp.Selection.TypeText(CODE.Attributes["name"].Value);
                     MyApp.Selection.TypeParagraph();
 
-                    foreach (XmlNode _variable in VARIABLE.ChildNodes)
+                    foreach (XmlNode child in CODE.ChildNodes)
                     {
                         //====     CODINGS - Tag in der Kategorie
-                        if (_variable.Name == "CODINGS")
+                        if (child.Name == "CODINGS")
                         {
                             // Each coding adds numbering, content and a source line, but only if
                             // its weight lies within ScoreMin..ScoreMax, both ends inclusive.
-                            foreach (XmlNode CODING in _variable.ChildNodes)
+                            foreach (XmlNode CODING in child.ChildNodes)
                             {
                                 int CodingScore;
                                 // An empty weight counts as 0. Any other value must parse as an
@@ -453,11 +453,11 @@ namespace SmartPublisher
                         }
 
                         //====     sub codes, down to header level 9
-                        if (_variable.Name == "CODE")
+                        if (child.Name == "CODE")
                         {
                             // Direct child codes start at header level 2, because level 1 is the
                             // chapter heading.
-                            WriteCodeLevel(MyApp, _variable, 2, xmlDoc, xml, Quote, Progressbar, documentBool, source, timestamp, author, weight, variables, ScoreMin, ScoreMax, list);
+                            WriteCodeLevel(MyApp, child, 2, xmlDoc, xml, Quote, Progressbar, documentBool, source, timestamp, author, weight, variables, ScoreMin, ScoreMax, list);
                         }
                     }
                     System.GC.Collect();
@@ -467,7 +467,7 @@ namespace SmartPublisher
                     object Format = WdSaveFormat.wdFormatDocument;
                     oStreamFile.WriteLine("saving CodePage: " + filename);
                     Document.SaveAs(filename, Format, Missing, Missing,
-                        saveLocation, Missing, Missing, Missing, Missing, Missing,
+                        addToRecentFiles, Missing, Missing, Missing, Missing, Missing,
                         Missing, Missing, Missing, Missing, Missing, Missing);
 
                     ChapterCount++;
