@@ -114,8 +114,8 @@ namespace SmartPublisher
                     // Reached when Word cannot create a document from the template, for example
                     // because the file is missing or damaged. The path is shown so the user can
                     // pick another template.
-                    string sPleaseWait = "Can't open Word template. Please choose another one. \n\n" + pathTemplate;
-                    MessageBox.Show(sPleaseWait);
+                    string sMessage = "Can't open Word template. Please choose another one. \n\n" + pathTemplate;
+                    MessageBox.Show(sMessage);
                     oStreamFile.WriteLine("no Permission for Template Path_");
                     // Word is quit without saving before the early return, so no hidden Word
                     // process is left running for a template that could not be opened.
@@ -127,8 +127,8 @@ namespace SmartPublisher
             else
             {
                 // The Code Identity does not have write permission for the template path.
-                string sPleaseWait = "Can't open Word template. Please choose another one. \n\n" + pathTemplate;
-                MessageBox.Show(sPleaseWait);
+                string sMessage = "Can't open Word template. Please choose another one. \n\n" + pathTemplate;
+                MessageBox.Show(sMessage);
                 oStreamFile.WriteLine("no Permission for Template Path");
                 wordApp.Quit(WdSaveOptions.wdDoNotSaveChanges);
                 wordApp.Dispose();
