@@ -109,11 +109,10 @@ namespace SmartPublisher
             // Stays null when Documents.Add throws, and that case already returns -2 in the catch.
             NetOffice.WordApi.Document doc = null;
 
-            string path = pathTemplate;
             // Asks only for write access to the template path, checked against the grant of the
             // current app domain.
             PermissionSet permSet = new PermissionSet(PermissionState.None);
-            FileIOPermission fPer1 = new FileIOPermission(FileIOPermissionAccess.Write, path);
+            FileIOPermission fPer1 = new FileIOPermission(FileIOPermissionAccess.Write, pathTemplate);
             permSet.AddPermission(fPer1);
             // A path outside the grant gets the same message and -2 as a template that fails to
             // open.

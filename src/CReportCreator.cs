@@ -74,11 +74,10 @@ namespace SmartPublisher
 
             //---creating doc.dot
             oStreamFile.WriteLine("Create Word document");
-            string templPath = pathTemplate;
             NetOffice.WordApi.Document Document = null;
 
             PermissionSet writePermissions = new PermissionSet(PermissionState.None);
-            FileIOPermission writePermission = new FileIOPermission(FileIOPermissionAccess.Write, templPath);
+            FileIOPermission writePermission = new FileIOPermission(FileIOPermissionAccess.Write, pathTemplate);
             writePermissions.AddPermission(writePermission);
 
             // The template is only opened when the current AppDomain holds write permission for

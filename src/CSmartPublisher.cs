@@ -115,18 +115,12 @@ namespace SmartPublisher
             {
                 // These control characters are stripped from the file text before loading.
                 // XmlDocument rejects most C0 characters, so one left in place makes Load fail.
-                char ch = (char)12;         // 0C = FF
-                String ff = ch.ToString();
-                char ch1 = (char)10;        // 0A = LF
-                String lf = ch1.ToString();
-                char ch2 = (char)13;        // 0D = CR
-                String cr = ch2.ToString();
-                char ch3 = (char)24;        // 18 = CAN
-                String can = ch3.ToString();
-                char ch4 = (char)02;        // 02 = STX -> rauswerfen
-                String stx = ch4.ToString();
-                char ch5 = (char)31;        // 1F = US
-                String uk = ch5.ToString();
+                String ff = ((char)12).ToString();      // 0C = FF
+                String lf = ((char)10).ToString();      // 0A = LF
+                String cr = ((char)13).ToString();      // 0D = CR
+                String can = ((char)24).ToString();     // 18 = CAN
+                String stx = ((char)02).ToString();     // 02 = STX -> rauswerfen
+                String us = ((char)31).ToString();      // 1F = US
 
                 oStreamFile.WriteLine("replace character for loading");
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), @"\u0003", @""));
@@ -141,7 +135,7 @@ namespace SmartPublisher
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), @"\u0010", "\n"));
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), can, @""));
                 File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), stx, @""));
-                File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), uk, @""));
+                File.WriteAllText(m_sXmlPath, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(m_sXmlPath), us, @""));
 
 
                 try
